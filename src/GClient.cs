@@ -5,6 +5,8 @@ public class GClient : GObject
 	public const int MAX_MOB_IDNR = 20000;
 	public const int IDNR_COIN = (MAX_MOB_IDNR + 10000);
 	public const int IDNR_METEO = (MAX_MOB_IDNR + 20000);
+	public const int State0 = 0, State1 = 1, State2 = 2, State3 = 3, State4 = 4, State5 = 5;
+	public static class EState { public const int ATK = 2; }
 
 	public float speed;
 	public float atkp;

@@ -6,6 +6,7 @@ using GameDefine;
 
 public class GGuarder : GClient
 {
+	public static class STATE { public const int IS_IDLE_INIT = 0, IS_DAMAGED = 1, IS_ENTERING = 2, IS_MOVING = 3; }
 	
 	GameRuns runs;
 		

@@ -416,12 +416,12 @@ public class GJupalgae : GClient
             float temp_speed2 = speed + _MoveSpeed[Define._Hero2MoveSpeedLv].att;
             if (runs.potentialpower > 0) { temp_speed2 *= runs.potentialpower; }
 
-            float old_len = GMath.Instance.GetLength(transform.localPosition, target_cp);
+            float old_len2 = GMath.Instance.GetLength(transform.localPosition, target_cp);
             cur_point.x += vdirect.x * temp_speed2 * et;
             cur_point.y -= vdirect.y * temp_speed2 * et;
 
-            float now_len = GMath.Instance.GetLength(cur_point, target_cp);
-            if (now_len < 6 || now_len > old_len) {
+            float now_len2 = GMath.Instance.GetLength(cur_point, target_cp);
+            if (now_len2 < 6 || now_len2 > old_len2) {
               cur_point = target_cp;
 
               if (listPath.Count < 1) {

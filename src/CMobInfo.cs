@@ -1,0 +1,114 @@
+using UnityEngine;
+using System.Globalization;
+
+/// <summary>
+/// Monster stats per kind from Data/mobinfo (kind, speed, range, delay, atk, dhp, harmp, chp,
+/// coins). initialize(hellWave) recomputes them for a hell wave: atk and chp are multiplied by
+/// 1 + hellWave * 0.1, so wave 0 (and every classic battle) keeps the table values.
+/// </summary>
+public class CMobInfo
+{
+	static CMobInfo m_instance = null;
+
+	public static CMobInfo Instance
+	{
+		get
+		{
+			if (m_instance == null)
+			{
+				m_instance = new CMobInfo();
+			}
+			return m_instance;
+		}
+	}
+
+	iMobinfo[] m_arrBase = null;
+	iMobinfo[] m_arrInfo = null;
+
+	public void initialize(int hellWave)
+	{
+		if (m_arrBase == null)
+		{
+			readMobInfo();
+		}
+
+		float scale = 1.0f + hellWave * 0.1f;
+		m_arrInfo = new iMobinfo[m_arrBase.Length];
+		for (int i = 0; i < m_arrBase.Length; i++)
+		{
+			iMobinfo b = m_arrBase[i];
+			if (b == null)
+			{
+				continue;
+			}
+			iMobinfo info = new iMobinfo();
+			info.speed = b.speed;
+			info.range = b.range;
+			info.delay = b.delay;
+			info.atk = b.atk * scale;
+			info.dhp = b.dhp;
+			info.harmp = b.harmp;
+			info.chp = b.chp * scale;
+			info.coins = b.coins;
+			m_arrInfo[i] = info;
+		}
+	}
+
+	public iMobinfo getMonsterInfo(int kind)
+	{
+		if (m_arrInfo == null)
+		{
+			initialize(0);
+		}
+		return m_arrInfo[kind];
+	}
+
+	void readMobInfo()
+	{
+		TextAsset asset = Resources.Load("Data/mobinfo") as TextAsset;
+		string[,] grid = CSVReader.SplitCsvGrid(asset.text);
+		int rows = grid.GetUpperBound(1);
+
+		int maxKind = GameDefine.Define.MAX_MOBS;
+		for (int y = 1; y < rows; y++)
+		{
+			if (!IsEmpty(grid[0, y]))
+			{
+				maxKind = System.Math.Max(maxKind, int.Parse(grid[0, y].Trim()));
+			}
+		}
+
+		m_arrBase = new iMobinfo[maxKind + 1];
+		for (int y = 1; y < rows; y++)
+		{
+			if (IsEmpty(grid[0, y]))
+			{
+				continue;
+			}
+			iMobinfo info = new iMobinfo();
+			info.speed = Number(grid, 1, y);
+			info.range = Number(grid, 2, y);
+			info.delay = Number(grid, 3, y);
+			info.atk = Number(grid, 4, y);
+			info.dhp = Number(grid, 5, y);
+			info.harmp = Number(grid, 6, y);
+			info.chp = Number(grid, 7, y);
+			info.coins = (int)Number(grid, 8, y);
+			m_arrBase[int.Parse(grid[0, y].Trim())] = info;
+		}
+	}
+
+	static bool IsEmpty(string s)
+	{
+		return s == null || s.Trim().Length == 0;
+	}
+
+	static float Number(string[,] grid, int x, int y)
+	{
+		if (x > grid.GetUpperBound(0) || IsEmpty(grid[x, y]))
+		{
+			return 0;
+		}
+		return float.Parse(grid[x, y].Trim(), CultureInfo.InvariantCulture);
+	}
+}
