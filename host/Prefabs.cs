@@ -1,5 +1,4 @@
 // Host program that plays the engine's part (a stand-in for the Unity editor's scenes and prefabs): the prefab builders, one for every path the code loads.
-using System;
 using SmoothMoves;
 using UnityEngine;
 

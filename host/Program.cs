@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using SmoothMoves;
 using UnityEngine;
 
 namespace GameHost
@@ -135,13 +134,23 @@ namespace GameHost
             Engine.Log("scene " + Engine.CurrentScene);
             Camera main = Camera.main;
             List<Camera> cameras = new List<Camera>();
+            Dictionary<Transform, List<Transform>> children = new Dictionary<Transform, List<Transform>>();
+            List<GameObject> roots = new List<GameObject>();
+            foreach (GameObject go in Engine.Objects)
+            {
+                if (go == null) continue;
+                Transform parent = go.transform.parent;
+                if (parent == null) { roots.Add(go); continue; }
+                if (!children.TryGetValue(parent, out List<Transform> list)) children[parent] = list = new List<Transform>();
+                list.Add(go.transform);
+            }
             foreach (GameObject go in Engine.Objects)
             {
                 if (go == null || !go.activeInHierarchy) continue;
                 Camera cam = go.GetComponent<Camera>();
                 if (cam != null) cameras.Add(cam);
-                if (go.transform.parent == null) ShowTree(go, 0, main);
             }
+            foreach (GameObject root in roots) ShowTree(root, 0, main, children);
             foreach (Camera cam in cameras)
             {
                 Rect r = cam.rect;
@@ -150,20 +159,13 @@ namespace GameHost
             }
         }
 
-        static void ShowTree(GameObject go, int depth, Camera main)
+        static void ShowTree(GameObject go, int depth, Camera main, Dictionary<Transform, List<Transform>> children)
         {
             if (!go.activeSelf) return;
             string text = Describe(go, main);
             if (text != null) Engine.Log(new string(' ', depth * 2) + text);
-            foreach (Transform child in Children(go.transform)) ShowTree(child.gameObject, text != null ? depth + 1 : depth, main);
-        }
-
-        static List<Transform> Children(Transform t)
-        {
-            List<Transform> list = new List<Transform>();
-            foreach (GameObject go in Engine.Objects)
-                if (go != null && go.transform.parent == t) list.Add(go.transform);
-            return list;
+            if (!children.TryGetValue(go.transform, out List<Transform> list)) return;
+            foreach (Transform child in list) ShowTree(child.gameObject, text != null ? depth + 1 : depth, main, children);
         }
 
         static string F(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
@@ -183,7 +185,8 @@ namespace GameHost
                     sb.Append(" screen=(").Append(F(s.x)).Append(',').Append(F(s.y)).Append(')');
                 }
                 sb.Append(" hp=").Append(F(client.chp)).Append('/').Append(F(client.mhp));
-                if (client.mAnim != null && client.mAnim.CurrentClip != null) sb.Append(" anim=").Append(client.mAnim.CurrentClip);
+                if (client.mAnim != null && client.mAnim.gameObject.activeInHierarchy && client.mAnim.CurrentClip != null)
+                    sb.Append(" anim=").Append(client.mAnim.CurrentClip);
             }
             GGoldMob bat = go.GetComponent<GGoldMob>();
             if (bat != null)

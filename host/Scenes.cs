@@ -1,5 +1,4 @@
 // Host program that plays the engine's part (a stand-in for the Unity editor's scenes and prefabs): the scene builders, one a scene, each creating the objects its script needs.
-using SmoothMoves;
 using UnityEngine;
 
 namespace GameHost
