@@ -37,10 +37,6 @@ public class CMobInfo
 		for (int i = 0; i < m_arrBase.Length; i++)
 		{
 			iMobinfo b = m_arrBase[i];
-			if (b == null)
-			{
-				continue;
-			}
 			iMobinfo info = new iMobinfo();
 			info.speed = b.speed;
 			info.range = b.range;
@@ -67,24 +63,9 @@ public class CMobInfo
 	{
 		TextAsset asset = Resources.Load("Data/mobinfo") as TextAsset;
 		string[,] grid = CSVReader.SplitCsvGrid(asset.text);
-		int rows = grid.GetUpperBound(1);
-
-		int maxKind = GameDefine.Define.MAX_MOBS;
-		for (int y = 1; y < rows; y++)
+		m_arrBase = new iMobinfo[GameDefine.Define.MAX_MOBS + 1];
+		for (int y = 1; y < grid.GetUpperBound(1); y++)
 		{
-			if (!IsEmpty(grid[0, y]))
-			{
-				maxKind = System.Math.Max(maxKind, int.Parse(grid[0, y].Trim()));
-			}
-		}
-
-		m_arrBase = new iMobinfo[maxKind + 1];
-		for (int y = 1; y < rows; y++)
-		{
-			if (IsEmpty(grid[0, y]))
-			{
-				continue;
-			}
 			iMobinfo info = new iMobinfo();
 			info.speed = Number(grid, 1, y);
 			info.range = Number(grid, 2, y);
@@ -94,21 +75,12 @@ public class CMobInfo
 			info.harmp = Number(grid, 6, y);
 			info.chp = Number(grid, 7, y);
 			info.coins = (int)Number(grid, 8, y);
-			m_arrBase[int.Parse(grid[0, y].Trim())] = info;
+			m_arrBase[(int)Number(grid, 0, y)] = info;
 		}
-	}
-
-	static bool IsEmpty(string s)
-	{
-		return s == null || s.Trim().Length == 0;
 	}
 
 	static float Number(string[,] grid, int x, int y)
 	{
-		if (x > grid.GetUpperBound(0) || IsEmpty(grid[x, y]))
-		{
-			return 0;
-		}
-		return float.Parse(grid[x, y].Trim(), CultureInfo.InvariantCulture);
+		return float.Parse(grid[x, y], CultureInfo.InvariantCulture);
 	}
 }
