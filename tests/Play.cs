@@ -19,6 +19,15 @@ public sealed class Play : IDisposable
 	public Play(string dataDir = null, string server = null)
 	{
 		Engine.Reset();
+		// the game's statics as a new process of it starts with them
+		GameRuns._ClearStageNo = -1;
+		GameRuns._RaidWaveNo = 0;
+		GameRuns._BattleCount = 2;
+		GameEnding._isNotifyOpenNightmareMode = false;
+		UIPanelResult._firstVideo = 1;
+		GameDefine.Define._isreview = 0;
+		GameDefine.Define._ispurchase = 0;
+		GameDefine.Define._arrInAppProducts.Clear();
 		DataDir = dataDir ?? Directory.CreateTempSubdirectory("game-").FullName;
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 		Environment.SetEnvironmentVariable("GAME_SERVER", server);

@@ -431,8 +431,10 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray())
-                if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+            // an OnDisable or OnDestroy may create an object (a singleton asked for again): destroy it too
+            for (int pass = 0; pass < 3 && objects.Exists(go => !go.destroyed); pass++)
+                foreach (GameObject go in objects.ToArray())
+                    if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
             objects.Clear();
             pendingDestroy.Clear();
             built.Clear();
