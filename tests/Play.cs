@@ -20,6 +20,7 @@ public sealed class Play : IDisposable
 	{
 		Engine.Reset();
 		// the game's statics as a new process of it starts with them
+		GameRuns._Mode = GameRuns.EWaveMode.TypeClassic;
 		GameRuns._ClearStageNo = -1;
 		GameRuns._RaidWaveNo = 0;
 		GameRuns._BattleCount = 2;
