@@ -41,10 +41,9 @@ public class GoogleIABManager : MonoBehaviour
 {
 #pragma warning disable 0067 // never raised when unpaid
     public static event Action<GooglePurchase> purchaseSucceededEvent;
+#pragma warning restore 0067
     public static event Action<string> purchaseFailedEvent;
     public static event Action<List<GooglePurchase>> queryInventorySucceededEvent;
-    public static event Action<string> queryInventoryFailedEvent;
-#pragma warning restore 0067
     public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
     public static event Action<string> consumePurchaseFailedEvent;
 
