@@ -144,9 +144,7 @@ public class GEnemy : GClient
 			if((int)d2<=(int)rangeNorm && ch ){
 				v = target_cp;
 				state = 2 ;		
-				// Returning here skips the position write at the end of Update. The monster stays
-				// where it was on this frame instead of snapping to the waypoint.
-				return;
+				break;
 			}
 				
 			if(ch){

@@ -109,7 +109,8 @@ public class GGuarder : GClient
 		
 		// The gauge updates only when regen moves HP across a whole number.
 		int	hp_val	= (int)chp;
-		AutoRecoveryHP(Time.deltaTime, 0.5f);
+		if (chp > 0)
+			AutoRecoveryHP(Time.deltaTime, 0.5f);
 		int	hp_val1	= (int)chp;
 		if (hp_val != hp_val1)
 			m_hpGage.value 	= chp / mhp;

@@ -255,7 +255,8 @@ public class GJupalgae : GClient
 
     // The health bar is refreshed only when regeneration changes the whole-number part of chp.
     int oldhp = (int)chp;
-		AutoRecoveryHP(Time.deltaTime, 0.5f);
+		if (life >= 0)
+			AutoRecoveryHP(Time.deltaTime, 0.5f);
 		if (oldhp != (int)chp) {
       m_hpGage.value = chp / mhp;
 		}

@@ -233,7 +233,8 @@ public class GSaojung : GClient
 		// The bar is refreshed only when whole-number HP changes. Fractional regeneration would
 		// otherwise write the slider every frame.
 		int temp = (int)chp;
-		AutoRecoveryHP(Time.deltaTime, 0.5f);
+		if (life >= 0)
+			AutoRecoveryHP(Time.deltaTime, 0.5f);
 		if (temp != (int)chp)
 			m_hpGage.value = chp / mhp;
 	}

@@ -229,7 +229,7 @@ public class GStage : MonoBehaviour
 		node = m_OpenNode;
 		// The open list stays sorted by ascending f, and ties go after existing entries. Popping
 		// the head therefore yields the lowest f.
-		while (node != null && node.f < src.f) {
+		while (node != null && node.f <= src.f) {
 			prev = node;
 			node = node.next;
 		}

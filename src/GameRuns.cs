@@ -393,7 +393,8 @@ public class GameRuns : GameBasic
 		player.disableNormalAtk = false;
 		
 		soldierflag = false;
-		guarder.setAction("idle00");
+		if (guarder.chp > 0)
+			guarder.setAction("idle00");
 		waittimer=0;
 		CreateFightInfomation(fightno);
 		m_lastMobTime = Time.realtimeSinceStartup;
@@ -994,17 +995,7 @@ public class GameRuns : GameBasic
 			player.mAnim.gameObject.SetActive(false);
 			player.m_shadow.SetActive(false);
 			
-			GameDefine.Define._hell_killno = kill_count;
-			// The top kill count is saved whenever the run ends this way, including classic runs.
-			if(kill_count > GameDefine.Define._topkillno)
-			{
-				UIPanelResultFailedHell._isNewTopScore = true;
-				GameDefine.Define._topkillno = kill_count;
-			}else
-			{
-				UIPanelResultFailedHell._isNewTopScore = false;
-			}
-			GameDefine.Define.Instance.save_information();
+			saveScore();
 			return;
 		}else
 		{
@@ -1063,7 +1054,8 @@ public class GameRuns : GameBasic
 				{
 					player.SetMoveEnable(false);
 					player.setAction(player.ConvertAnimName("idle"));
-					guarder.setAction("idle00");
+					if (guarder.chp > 0)
+						guarder.setAction("idle00");
 					
 					reviveTimer =0;
 					
@@ -1102,6 +1094,24 @@ public class GameRuns : GameBasic
 		if(m_cameraShake != null) m_cameraShake.update();
 	}
 	
+	// Both ends of a run save; the top kill count is kept in hell mode only.
+	private void saveScore()
+	{
+		if(_Mode == EWaveMode.TypeHell)
+		{
+			GameDefine.Define._hell_killno = kill_count;
+			if(kill_count > GameDefine.Define._topkillno)
+			{
+				UIPanelResultFailedHell._isNewTopScore = true;
+				GameDefine.Define._topkillno = kill_count;
+			}else
+			{
+				UIPanelResultFailedHell._isNewTopScore = false;
+			}
+		}
+		GameDefine.Define.Instance.save_information();
+	}
+	
 	private void CheckNextBattle()
 	{
 		if(_Mode== EWaveMode.TypeClassic)
@@ -1126,6 +1136,8 @@ public class GameRuns : GameBasic
 			if(curWave == 0)
 			{
 				if(m_wavenoHell >= (CStageMobs.Instance.m_arrMobs.Count*2)){
+					gamestate = GameRuns.EState.ST_OVERS;
+					saveScore();
 					GameDefine.Define.Instance.CreateUIPanel( m_camera[0].transform, "Panel/PanelResultFailedHell", Vector3.zero, Vector3.one);
 					return;
 				}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using GameDefine;
 using GameHost;
 using UnityEngine;
@@ -149,7 +150,7 @@ public class BattleTests
 		}
 	}
 
-	/// <summary>Job 7: the boss stage's panel and meteors with camera shake, a hero's death, grave and revival, then the guarder's fall and the failed panel.</summary>
+	/// <summary>Job 7: the boss stage's panel and meteors with camera shake, a hero's death, grave and revival, fallen allies and guarder stay down, the guarder's fall and the failed panel; the hell top score stays.</summary>
 	[Fact]
 	public void BossMeteorsKillAHeroWhoRevivesThenTheGuarderFalls()
 	{
@@ -173,6 +174,11 @@ public class BattleTests
 			Assert.Null(play.Find("PlayerAnim"));
 			Assert.Equal("19", Text(play, "PlayerReviveTime"));
 			Assert.Equal("play_hero00_01", player.m_portrait.spriteName);
+			Run(play, () => runs.jupalgae.setDamagePointWithPoint(1000000) == 1, 5, "ally 1 down");
+			Run(play, () => runs.saojung.setDamagePointWithPoint(1000000) == 1, 5, "ally 2 down");
+			play.Do("wait 2");
+			Assert.Equal(0f, runs.jupalgae.chp);
+			Assert.Equal(0f, runs.saojung.chp);
 			Run(play, () => grave == null, 25, "revival");
 			Assert.Equal(0, player.life);
 			Assert.NotNull(play.Find("PlayerAnim"));
@@ -185,6 +191,10 @@ public class BattleTests
 			Assert.Contains("sound: overgame", play.Output);
 			Assert.Null(play.Find("PanelResultFailed"));
 			Run(play, () => play.Find("PanelResultFailed") != null, 4, "failed panel");
+			Assert.Equal(0f, runs.guarder.chp);
+			Assert.Single(play.Output.Split('\n'), l => l == "sound: herodie");
+			Assert.True(runs.kill_count > 0, "no kills");
+			Assert.Equal(0, Define._topkillno);
 		}
 	}
 
@@ -240,6 +250,41 @@ public class BattleTests
 			Run(play, () => Ready("BtnSkill0"), 4, "skill 0 ready");
 			Assert.InRange(Time.time - t0, 12.9f, 13.3f);
 			Assert.False(Ready("BtnSkill2"));
+		}
+	}
+
+	/// <summary>GEnemy: a monster whose walk brings it in range of its target is set on its waypoint in that frame.</summary>
+	[Fact]
+	public void MonsterInRangeStepsOntoItsWaypoint()
+	{
+		using (Play play = new Play())
+		{
+			Battle(play, () => Define._stageno = 14);
+			FieldInfo waypoint = typeof(GClient).GetField("target_cp", BindingFlags.NonPublic | BindingFlags.Instance);
+			Dictionary<GEnemy, float> walking = new Dictionary<GEnemy, float>();
+			int arrivals = 0;
+			Run(play, () =>
+			{
+				foreach (GameObject mob in GameObject.FindGameObjectsWithTag("Mob"))
+				{
+					GEnemy e = mob.GetComponent<GEnemy>();
+					float hp;
+					// a hit can turn it to another target, and then it stops where it is
+					if (e.state == 2 && walking.TryGetValue(e, out hp) && hp == e.chp)
+					{
+						Vector3 p = (Vector3)waypoint.GetValue(e);
+						Assert.Equal(p.x, mob.transform.localPosition.x);
+						Assert.Equal(p.y, mob.transform.localPosition.y);
+						arrivals++;
+					}
+					walking.Remove(e);
+					if (e.state == 1)
+					{
+						walking[e] = e.chp;
+					}
+				}
+				return arrivals >= 2;
+			}, 80, "monsters in range");
 		}
 	}
 

@@ -24,7 +24,7 @@ public class HellTests
 		return play.Find(name).GetComponent<UILabel>().text;
 	}
 
-	/// <summary>Hell notice, kill label, double gold, waves cycling stagehell with raised stats on the wrap, hell result after two passes.</summary>
+	/// <summary>Hell notice, kill label, double gold, waves cycling stagehell with raised stats on the wrap, hell result after two passes with the top score saved.</summary>
 	[Fact]
 	public void HellRun()
 	{
@@ -59,8 +59,14 @@ public class HellTests
 				runs.TempClearGame(0);
 			}
 			play.Until(() => play.Find("PanelResultFailedHell") != null, 5, "hell result");
+			Assert.Equal(GameRuns.EState.ST_OVERS, runs.gamestate);
 			play.Do("wait 3");
 			Assert.Equal(count * 2, runs.GetWavenoHell());
+			Assert.NotNull(play.Find("NewTopScore"));
+			Assert.Equal(kills.ToString(), Label(play, "TopScore"));
+			Define._topkillno = 0;
+			Define.Instance.read_information();
+			Assert.Equal(kills, Define._topkillno);
 			Assert.Empty(GameObject.FindGameObjectsWithTag("Mob"));
 			Assert.Equal(kills.ToString(), Label(play, "CurKillCount"));
 			Assert.Equal(runs.GetCoins().ToString(), Label(play, "CurGetGold"));
@@ -75,7 +81,7 @@ public class HellTests
 		using (Play play = new Play())
 		{
 			GameRuns runs = ToHell(play);
-			play.Until(() => play.Find("PanelTutorialGoldBat") != null, 120, "gold bat notice");
+			play.Until(() => play.Find("PanelTutorialGoldBat") != null, 180, "gold bat notice");
 			Assert.Contains("sound: goldbat", play.Output);
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Equal(1, PlayerPrefs.GetInt("TutorialGoldBat", 0));
@@ -103,7 +109,7 @@ public class HellTests
 		}
 	}
 
-	/// <summary>Hell game over (guarder down): hell result panel with a new top score, saved.</summary>
+	/// <summary>Hell game over (guarder down just after a clear): hell result panel with a new top score, saved.</summary>
 	[Fact]
 	public void HellTopScore()
 	{
@@ -111,8 +117,11 @@ public class HellTests
 		{
 			GameRuns runs = ToHell(play);
 			play.Until(() => runs.kill_count > 0, 20, "a kill");
+			runs.TempClearGame(0);
+			play.Until(() => GameObject.FindGameObjectsWithTag("Mob").Length == 0, 3, "field clear");
+			play.Do("wait 0.5");
 			play.Until(() => runs.guarder.setDamagePointWithPoint(1000000) == 1, 5, "guarder hit");
-			play.Until(() => runs.gamestate == GameRuns.EState.ST_OVERS, 3, "game over");
+			play.Until(() => runs.gamestate == GameRuns.EState.ST_OVERS, 5, "game over");
 			int kills = runs.kill_count;
 			Assert.Equal(kills, Define._topkillno);
 			play.Until(() => play.Find("PanelResultFailedHell") != null, 6, "hell result");

@@ -27,7 +27,7 @@ public class RuleTests
 		return node;
 	}
 
-	/// <summary>A* on the battle map: a path around a blocked tile; an unreachable target gives a partial path once LIMIT_LOOP is hit.</summary>
+	/// <summary>A* on the battle map: a path around a blocked tile; of open entries with equal f the older is expanded first; an unreachable target gives a partial path once LIMIT_LOOP is hit.</summary>
 	[Fact]
 	public void FindPath()
 	{
@@ -49,6 +49,10 @@ public class RuleTests
 			iNode start = CheckPath(stage, node);
 			Assert.True(start.x == bx - 1 && start.y == by);
 
+			string tie = "";
+			for (iNode n = stage.findPath(13, -1, 16, -4); n != null; n = n.prev) tie += " " + n.x + "," + n.y;
+			Assert.Equal(" 16,4 16,3 16,2 16,1 15,1 14,1 13,1", tie);
+
 			Vector3 p = GameRuns.GetRuns().player.transform.localPosition;
 			int sx = (int)p.x / stage.GetTileWidth(), sy = (int)-p.y / stage.GetTileWidth();
 			int farthest = 0;
@@ -61,6 +65,18 @@ public class RuleTests
 			Assert.True(part.h < farthest, "search ran past LIMIT_LOOP to the far end of the map");
 			start = CheckPath(stage, part);
 			Assert.True(start.x == sx && start.y == sy);
+		}
+	}
+
+	/// <summary>Define.GetBezierCurv3D hands the quadratic curve's point back through outv.</summary>
+	[Fact]
+	public void BezierPoint()
+	{
+		using (Play play = new Play())
+		{
+			Vector3 p = Vector3.zero;
+			Define.Instance.GetBezierCurv3D(ref p, Vector3.zero, new Vector3(1, 2, 0), new Vector3(2, 0, 4), 0.5f);
+			Assert.Equal(new Vector3(1, 1, 1), p);
 		}
 	}
 

@@ -691,10 +691,7 @@ namespace GameDefine
             return flag;
         }
 
-        /// <summary>
-        /// outv is a struct passed by value, so the computed point is lost to the caller.
-        /// </summary>
-        public void GetBezierCurv3D(Vector3 outv, Vector3 p1, Vector3 p2, Vector3 p3, float t)
+        public void GetBezierCurv3D(ref Vector3 outv, Vector3 p1, Vector3 p2, Vector3 p3, float t)
         {
             float ax, bx;
             float t2 = t * t;
