@@ -21,12 +21,12 @@ namespace GameHost
             Prefabs.Register();
         }
 
-        /// <summary>Setup, then the first scene.</summary>
+        /// <summary>Setup, then the boot scene, which loads GameLogo.</summary>
         public static void Start()
         {
             Setup();
             lastMouse = Vector3.zero;
-            Engine.LoadScene("GameLogo");
+            Engine.LoadScene("GameToChange");
         }
 
         public static void Frame()

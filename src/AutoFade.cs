@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Changes scene behind a fade: waits fadeOut seconds, loads the scene, waits fadeIn seconds,
 /// then calls did_fade_end() on the new scene's GameBasic (the object tagged "GameState"). A call
-/// made while a fade runs is ignored. Times are real seconds, so a paused game (timeScale 0)
+/// made before a running fade has loaded its scene is ignored. Times are real seconds, so a paused game (timeScale 0)
 /// still changes scene. Nothing is drawn, so the colour is not kept.
 /// </summary>
 public class AutoFade : MonoBehaviour
@@ -18,7 +18,7 @@ public class AutoFade : MonoBehaviour
 
 	public static void LoadLevel(string scene, float fadeOut, float fadeIn, Color color)
 	{
-		if (m_instance != null)
+		if (m_instance != null && !m_instance.m_isLoaded)
 		{
 			return;
 		}

@@ -100,10 +100,13 @@ public class BattleTests
 			Assert.NotNull(play.Find("PanelPause"));
 			GameObject anyMob = GameObject.FindGameObjectsWithTag("Mob")[0];
 			float y0 = anyMob.transform.position.y;
+			float paused = Time.time;
 			play.Do("wait 1");
 			Assert.Equal(y0, anyMob.transform.position.y);
+			Assert.Equal(paused, Time.time);
 			play.Tap("BtnResume");
 			Assert.Equal(GameRuns.EState.ST_RUNNING, runs.gamestate);
+			Assert.Equal(1f, Time.timeScale);
 			Assert.Null(play.Find("PanelPause"));
 
 			float x0 = player.transform.position.x;

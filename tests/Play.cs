@@ -9,7 +9,7 @@ using Xunit;
 
 /// <summary>
 /// One run of the game as the host plays it: a fresh engine, a data folder of its own, the
-/// printed lines kept, and a fixed random seed once the game has set its own.
+/// printed lines kept, started up to the logo, and a fixed random seed once the game has set its own.
 /// </summary>
 public sealed class Play : IDisposable
 {
@@ -34,6 +34,7 @@ public sealed class Play : IDisposable
 		Environment.SetEnvironmentVariable("GAME_SERVER", server);
 		Engine.Out = m_out;
 		Host.Start();
+		Until(() => Engine.CurrentScene == "GameLogo", 1, "logo");
 		UnityEngine.Random.seed = 7;
 	}
 

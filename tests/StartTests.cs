@@ -131,7 +131,7 @@ public class StartTests
 		}
 	}
 
-	/// <summary>Job 3: the first normal play shows the prologue, then the battle with the tutorial; a later play goes to the lobby.</summary>
+	/// <summary>Job 3: the first normal play shows the prologue (taps taken while it fades in), then the battle with the tutorial; a later play goes to the lobby.</summary>
 	[Fact]
 	public void PrologueThenTutorial()
 	{
@@ -141,7 +141,8 @@ public class StartTests
 			dir = play.DataDir;
 			play.ToTitle();
 			play.Tap("BtnNormalGame");
-			play.Until(() => Engine.CurrentScene == "GamePrologue" && GameObject.FindObjectOfType<AutoFade>() == null, 5, "prologue");
+			play.Until(() => Engine.CurrentScene == "GamePrologue", 5, "prologue");
+			Assert.NotNull(GameObject.FindObjectOfType<AutoFade>());
 			play.Tap("BtnNext");
 			Assert.NotNull(play.Find("PrologueScene1"));
 			play.Tap("BtnNext");
@@ -210,19 +211,14 @@ public class StartTests
 		}
 	}
 
-	/// <summary>Job 11: GameToChange loads the scene named in m_to_idx after its two 0.2 s steps.</summary>
+	/// <summary>Job 11: the game boots into GameToChange, which loads its target, the logo, after its two 0.2 s steps.</summary>
 	[Fact]
 	public void GameToChangeLoadsTarget()
 	{
 		using (Play play = new Play())
 		{
-			GameToChange.m_to_idx = "GameTitle";
-			Engine.LoadScene("GameToChange");
-			play.Do("wait 0.3");
-			Assert.Equal("GameToChange", Engine.CurrentScene);
-			play.Do("wait 0.2");
-			GameToChange.m_to_idx = "GameLogo";
-			Assert.Equal("GameTitle", Engine.CurrentScene);
+			Assert.StartsWith("scene: GameToChange\nscene: GameLogo\n", play.Output);
+			Assert.InRange(Time.time, 0.4f, 0.45f);
 		}
 	}
 
