@@ -17,11 +17,6 @@ public class GMath
 		return GetLength(a.x, a.y, b.x, b.y);
 	}
 
-	public float GetLength(Vector3 a, Vector2 b)
-	{
-		return GetLength(a.x, a.y, b.x, b.y);
-	}
-
 	public float GetLength(float x1, float y1, float x2, float y2)
 	{
 		float dx = x2 - x1;
@@ -33,11 +28,6 @@ public class GMath
 	/// Signed angle in radians from a to b, -pi..pi, the same formula as Define.get_angle.
 	/// </summary>
 	public float GetAngleCGPoints(Vector2 a, Vector2 b)
-	{
-		return Mathf.Atan2(b.x * a.y - b.y * a.x, b.x * a.x + b.y * a.y);
-	}
-
-	public float GetAngleCGPoints(Vector3 a, Vector3 b)
 	{
 		return Mathf.Atan2(b.x * a.y - b.y * a.x, b.x * a.x + b.y * a.y);
 	}
