@@ -1,4 +1,4 @@
-// Stand-in for the ad plug-ins: no ads here; the banner's shown/hidden state is kept, and a video is reported to the scene as completed at once.
+// Stand-in for the ad plug-ins: no ads here; a video is reported to the scene as skipped at once.
 using UnityEngine;
 
 public class AdMobManager : MonoBehaviour
@@ -6,7 +6,6 @@ public class AdMobManager : MonoBehaviour
     public static AdMobManager Instance;
 
     public bool initialized;
-    public bool bannerShown;
 
     void Awake()
     {
@@ -16,8 +15,8 @@ public class AdMobManager : MonoBehaviour
     }
 
     public void initializeAdMob() { initialized = true; }
-    public void ShowAdMob() { bannerShown = true; }
-    public void HideAdMob() { bannerShown = false; }
+    public void ShowAdMob() { }
+    public void HideAdMob() { }
     public void ShowFullPageAd() { }
 }
 
