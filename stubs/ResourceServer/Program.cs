@@ -1,6 +1,5 @@
 // Stand-in for the game's resource-check server: answers POST /moregame/ResourceCheck.php with the AES-128-CBC/PKCS7/Base64 encryption of {"result":"ok","banner":..,"video":..}.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Security.Cryptography;
@@ -45,7 +44,6 @@ static class ResourceServer
             string path = req.Url.AbsolutePath;
             string body;
             using (StreamReader r = new StreamReader(req.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
-            Dictionary<string, string> form = ParseForm(body);
 
             int status;
             string text = "";
@@ -53,12 +51,7 @@ static class ResourceServer
             else if (req.HttpMethod != "POST") status = 405;
             else { status = 200; text = reply; }
 
-            string f;
-            Console.WriteLine(req.HttpMethod + " " + path
-                + " deviceType=" + (form.TryGetValue("deviceType", out f) ? f : "")
-                + " gameName=" + (form.TryGetValue("gameName", out f) ? f : "")
-                + " buildNo=" + (form.TryGetValue("buildNo", out f) ? f : "")
-                + " -> " + status);
+            Console.WriteLine(req.HttpMethod + " " + path + " " + body + " -> " + status);
 
             byte[] bytes = Encoding.UTF8.GetBytes(text);
             ctx.Response.StatusCode = status;
@@ -76,18 +69,5 @@ static class ResourceServer
             byte[] data = Encoding.UTF8.GetBytes(plain);
             return Convert.ToBase64String(aes.CreateEncryptor(Key, IV).TransformFinalBlock(data, 0, data.Length));
         }
-    }
-
-    static Dictionary<string, string> ParseForm(string body)
-    {
-        Dictionary<string, string> form = new Dictionary<string, string>();
-        foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
-        {
-            int eq = pair.IndexOf('=');
-            string key = eq < 0 ? pair : pair.Substring(0, eq);
-            string value = eq < 0 ? "" : pair.Substring(eq + 1);
-            form[WebUtility.UrlDecode(key)] = WebUtility.UrlDecode(value);
-        }
-        return form;
     }
 }

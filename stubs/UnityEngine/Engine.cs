@@ -365,7 +365,6 @@ namespace UnityEngine
         public static void Step(float dt)
         {
             frame++;
-            Time.unscaledDt = dt;
             Time.dt = dt * Time.scale;
             Time.realtime += dt;
             Time.t += Time.dt;

@@ -6,16 +6,15 @@ namespace UnityEngine
     public static class Time
     {
         internal static double t, realtime;
-        internal static float dt, unscaledDt, scale = 1f;
+        internal static float dt, scale = 1f;
 
         public static float deltaTime { get { return dt; } }
         public static float smoothDeltaTime { get { return dt; } }
-        public static float unscaledDeltaTime { get { return unscaledDt; } }
         public static float time { get { return (float)t; } }
         public static float realtimeSinceStartup { get { return (float)realtime; } }
         public static float timeScale { get { return scale; } set { scale = value; } }
 
-        internal static void Reset() { t = 0; realtime = 0; dt = 0f; unscaledDt = 0f; scale = 1f; }
+        internal static void Reset() { t = 0; realtime = 0; dt = 0f; scale = 1f; }
     }
 
     public enum KeyCode
@@ -29,7 +28,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-        static bool held, downEdge, upEdge;
+        static bool held, downEdge;
         static Vector3 mouse;
 
         // host hooks
@@ -37,7 +36,6 @@ namespace UnityEngine
         {
             mouse = screenPos;
             if (down && !held) downEdge = true;
-            if (!down && held) upEdge = true;
             held = down;
         }
 
@@ -46,10 +44,9 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && downEdge; }
         public static bool GetMouseButton(int button) { return button == 0 && held; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && upEdge; }
         public static Vector3 mousePosition { get { return mouse; } }
 
-        internal static void EndFrame() { keysUp.Clear(); downEdge = false; upEdge = false; }
+        internal static void EndFrame() { keysUp.Clear(); downEdge = false; }
         internal static void Reset() { EndFrame(); held = false; mouse = Vector3.zero; }
     }
 

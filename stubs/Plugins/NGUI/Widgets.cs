@@ -13,8 +13,7 @@ public class UILabel : UIWidget
 {
     public string text = "";
     public static bool _isRuntime;
-    static SystemLanguage _language;
-    public static void SetCurrentLabelLanguage(SystemLanguage lang) { _language = lang; }
+    public static void SetCurrentLabelLanguage(SystemLanguage lang) { }
 }
 
 public class UISprite : UIWidget

@@ -39,7 +39,6 @@ namespace SmoothMoves
     public class BoneAnimation : MonoBehaviour
     {
         public Color mMeshColor = Color.white;
-        public bool playAutomatically = true;
 
         readonly List<AnimationStateSM> _clips = new List<AnimationStateSM>();
         AnimationStateSM _playing;
@@ -56,8 +55,6 @@ namespace SmoothMoves
         }
 
         public string CurrentClip { get { return _playing != null ? _playing.name : null; } }
-
-        public bool IsPlaying(string name) { return _playing != null && _playing.name == name; }
 
         public AnimationStateSM this[string name]
         {
@@ -95,7 +92,7 @@ namespace SmoothMoves
 
         void Start()
         {
-            if (playAutomatically && !_played && _clips.Count > 0) Play(_clips[0]);
+            if (!_played && _clips.Count > 0) Play(_clips[0]);
         }
 
         void Update()
