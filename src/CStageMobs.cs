@@ -5,7 +5,6 @@ using System.Globalization;
 /// <summary>
 /// The waves of one stage table, one row a wave after the header:
 /// wave, crule0, crule1, regentime, clearBonus, m00..m38 (spawn count per kind), bossno, raidno.
-/// Columns are found by their header name.
 /// </summary>
 public class CStageMobs
 {
@@ -31,34 +30,19 @@ public class CStageMobs
 
 		TextAsset asset = Resources.Load(path) as TextAsset;
 		string[,] grid = CSVReader.SplitCsvGrid(asset.text);
-		int cols = grid.GetUpperBound(0) + 1;
-
-		Dictionary<string, int> header = new Dictionary<string, int>();
-		for (int x = 0; x < cols; x++)
-		{
-			if (grid[x, 0] != null)
-			{
-				header[grid[x, 0].Trim().ToLowerInvariant()] = x;
-			}
-		}
-
 		for (int y = 1; y < grid.GetUpperBound(1); y++)
 		{
-			if (grid[0, y] == null || grid[0, y].Trim().Length == 0)
-			{
-				continue;
-			}
 			iStageMobs mobs = new iStageMobs();
-			mobs.crule[0] = (int)Cell(grid, header, "crule0", y);
-			mobs.crule[1] = (int)Cell(grid, header, "crule1", y);
-			mobs.regentime = Cell(grid, header, "regentime", y);
-			mobs.clearBonus = (int)Cell(grid, header, "clearbonus", y);
+			mobs.crule[0] = (int)Number(grid, 1, y);
+			mobs.crule[1] = (int)Number(grid, 2, y);
+			mobs.regentime = Number(grid, 3, y);
+			mobs.clearBonus = (int)Number(grid, 4, y);
 			for (int i = 0; i < mobs.regenidnr.Length; i++)
 			{
-				mobs.regenidnr[i] = (int)Cell(grid, header, "m" + i.ToString("D2"), y);
+				mobs.regenidnr[i] = (int)Number(grid, 5 + i, y);
 			}
-			mobs.bossno = (int)Cell(grid, header, "bossno", y);
-			mobs.raidno = (int)Cell(grid, header, "raidno", y);
+			mobs.bossno = (int)Number(grid, 44, y);
+			mobs.raidno = (int)Number(grid, 45, y);
 			m_arrMobs.Add(mobs);
 		}
 	}
@@ -72,26 +56,12 @@ public class CStageMobs
 		{
 			return false;
 		}
-		if (mobs == null)
-		{
-			mobs = new iStageMobs();
-		}
 		m_arrMobs[fightno].CopyTo(mobs);
 		return true;
 	}
 
-	static float Cell(string[,] grid, Dictionary<string, int> header, string name, int y)
+	static float Number(string[,] grid, int x, int y)
 	{
-		int x;
-		if (!header.TryGetValue(name, out x))
-		{
-			return 0;
-		}
-		string s = grid[x, y];
-		if (s == null || s.Trim().Length == 0)
-		{
-			return 0;
-		}
-		return float.Parse(s.Trim(), CultureInfo.InvariantCulture);
+		return float.Parse(grid[x, y], CultureInfo.InvariantCulture);
 	}
 }
