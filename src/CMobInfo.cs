@@ -52,10 +52,6 @@ public class CMobInfo
 
 	public iMobinfo getMonsterInfo(int kind)
 	{
-		if (m_arrInfo == null)
-		{
-			initialize(0);
-		}
 		return m_arrInfo[kind];
 	}
 
