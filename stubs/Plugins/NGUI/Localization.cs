@@ -16,8 +16,8 @@ public static class Localization
                 int eq = raw.IndexOf('=');
                 if (eq <= 0) continue;
                 string key = raw.Substring(0, eq).Trim();
-                if (key.Length == 0 || key.StartsWith("//")) continue;
-                table[key] = raw.Substring(eq + 1).Trim().Replace("\\n", "\n");
+                if (key.Length == 0) continue;
+                table[key] = raw.Substring(eq + 1).Trim();
             }
         }
         _table = table;
