@@ -45,13 +45,8 @@ namespace GameHost
         /// <summary>A button: an object with a BoxCollider sized in pixels and a UISprite (and a UILabel when text is given).</summary>
         public static GameObject Button(string name, Transform parent, float x, float y, int w = 160, int h = 60, string text = null, bool active = true)
         {
-            GameObject go = Obj(name, parent, x, y, 0, active);
-            BoxCollider box = go.AddComponent<BoxCollider>();
-            box.size = new Vector3(w, h, 1);
-            UISprite sprite = go.AddComponent<UISprite>();
-            sprite.spriteName = "btn_" + name;
-            sprite.width = w;
-            sprite.height = h;
+            GameObject go = Sprite(name, parent, "btn_" + name, x, y, w, h, active).gameObject;
+            go.AddComponent<BoxCollider>().size = new Vector3(w, h, 1);
             if (text != null) Label(name + "Text", go.transform, text, 0, 0, w, h);
             return go;
         }
@@ -68,22 +63,24 @@ namespace GameHost
 
         public static UILabel Label(string name, Transform parent, string text, float x, float y, int w = 200, int h = 40, bool active = true)
         {
-            GameObject go = Obj(name, parent, x, y, 0, active);
-            UILabel label = go.AddComponent<UILabel>();
+            UILabel label = Widget<UILabel>(name, parent, x, y, w, h, active);
             label.text = text;
-            label.width = w;
-            label.height = h;
             return label;
         }
 
         public static UISprite Sprite(string name, Transform parent, string spriteName, float x, float y, int w = 100, int h = 100, bool active = true)
         {
-            GameObject go = Obj(name, parent, x, y, 0, active);
-            UISprite sprite = go.AddComponent<UISprite>();
+            UISprite sprite = Widget<UISprite>(name, parent, x, y, w, h, active);
             sprite.spriteName = spriteName;
-            sprite.width = w;
-            sprite.height = h;
             return sprite;
+        }
+
+        static T Widget<T>(string name, Transform parent, float x, float y, int w, int h, bool active) where T : UIWidget
+        {
+            T widget = Obj(name, parent, x, y, 0, active).AddComponent<T>();
+            widget.width = w;
+            widget.height = h;
+            return widget;
         }
 
         public static UISlider Slider(string name, Transform parent, float x, float y, float value = 1f)
