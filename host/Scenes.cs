@@ -1,4 +1,5 @@
 // Host program that plays the engine's part (a stand-in for the Unity editor's scenes and prefabs): the scene builders, one a scene, each creating the objects its script needs.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace GameHost
@@ -219,17 +220,11 @@ namespace GameHost
             GameObject hud = Build.Obj("Heroes", m, -430, 250);
             Transform h = hud.transform;
 
-            GameObject playerObj = Build.Obj("Player", null, 1050, -900, 0, true, "Army");
-            GPlayer player = playerObj.AddComponent<GPlayer>();
-            player.mAnim = Build.Anim(Build.Obj("PlayerAnim", playerObj.transform), Clips.Player());
-            player.m_shadow = Build.Obj("PlayerShadow", playerObj.transform);
-            player.potential = Build.Obj("PlayerPotential", playerObj.transform, 0, 0, 0, false);
-            player.m_portrait = Build.Sprite("PlayerPortrait", h, "play_hero00_00", 0, 0, 60, 60);
-            player.m_hpGage = Build.Slider("PlayerHP", h, 70, 0);
-            player.m_objDamaged = Build.Sprite("PlayerDamaged", h, "damaged", 0, 0, 60, 60, false).gameObject;
-            player.m_strReviveTime = Build.Label("PlayerReviveTime", h, "", 0, 0, 60, 40, false);
+            GPlayer player = Build.Obj("Player", null, 1050, -900, 0, true, "Army").AddComponent<GPlayer>();
+            Hero(player, Clips.Player(), h, "play_hero00_00", 0, out player.m_shadow, out player.potential, out player.m_portrait,
+                out player.m_hpGage, out player.m_objDamaged, out player.m_strReviveTime);
             // The battle camera follows the player: 1 world unit = 1 pixel.
-            Camera mainCam = Build.Camera("MainCamera", playerObj.transform, 320f, 0, "MainCamera");
+            Camera mainCam = Build.Camera("MainCamera", player.transform, 320f, 0, "MainCamera");
             player.m_camera = mainCam.gameObject;
             runs.m_mainCamera = mainCam;
             runs.player = player;
@@ -245,32 +240,34 @@ namespace GameHost
             guarder.m_strBarrierPoint = Build.Label("GuarderBarrier", h, "", 70, -95, 120, 30);
             runs.guarder = guarder;
 
-            GameObject jupObj = Build.Obj("Jupalgae", null, 1137, -824, 0, true, "Army");
-            GJupalgae jupalgae = jupObj.AddComponent<GJupalgae>();
-            jupalgae.mAnim = Build.Anim(Build.Obj("JupalgaeAnim", jupObj.transform), Clips.Jupalgae());
-            jupalgae.m_shadow = Build.Obj("JupalgaeShadow", jupObj.transform);
-            jupalgae.potential = Build.Obj("JupalgaePotential", jupObj.transform, 0, 0, 0, false);
-            jupalgae.m_portrait = Build.Sprite("JupalgaePortrait", h, "play_hero02_00", 0, -140, 60, 60);
-            jupalgae.m_hpGage = Build.Slider("JupalgaeHP", h, 70, -140);
-            jupalgae.m_objDamaged = Build.Sprite("JupalgaeDamaged", h, "damaged", 0, -140, 60, 60, false).gameObject;
-            jupalgae.m_strReviveTime = Build.Label("JupalgaeReviveTime", h, "", 0, -140, 60, 40, false);
+            GJupalgae jupalgae = Build.Obj("Jupalgae", null, 1137, -824, 0, true, "Army").AddComponent<GJupalgae>();
+            Hero(jupalgae, Clips.Jupalgae(), h, "play_hero02_00", -140, out jupalgae.m_shadow, out jupalgae.potential, out jupalgae.m_portrait,
+                out jupalgae.m_hpGage, out jupalgae.m_objDamaged, out jupalgae.m_strReviveTime);
             runs.jupalgae = jupalgae;
 
-            GameObject saoObj = Build.Obj("Saojung", null, 983, -824, 0, true, "Army");
-            GSaojung saojung = saoObj.AddComponent<GSaojung>();
-            saojung.mAnim = Build.Anim(Build.Obj("SaojungAnim", saoObj.transform), Clips.Saojung());
-            saojung.m_shadow = Build.Obj("SaojungShadow", saoObj.transform);
-            saojung.potential = Build.Obj("SaojungPotential", saoObj.transform, 0, 0, 0, false);
-            saojung.m_portrait = Build.Sprite("SaojungPortrait", h, "play_hero03_00", 0, -210, 60, 60);
-            saojung.m_hpGage = Build.Slider("SaojungHP", h, 70, -210);
-            saojung.m_objDamaged = Build.Sprite("SaojungDamaged", h, "damaged", 0, -210, 60, 60, false).gameObject;
-            saojung.m_strReviveTime = Build.Label("SaojungReviveTime", h, "", 0, -210, 60, 40, false);
+            GSaojung saojung = Build.Obj("Saojung", null, 983, -824, 0, true, "Army").AddComponent<GSaojung>();
+            Hero(saojung, Clips.Saojung(), h, "play_hero03_00", -210, out saojung.m_shadow, out saojung.potential, out saojung.m_portrait,
+                out saojung.m_hpGage, out saojung.m_objDamaged, out saojung.m_strReviveTime);
             runs.saojung = saojung;
 
             // World markers: where a touch sends the hero, and the ring on the picked monster.
             runs.m_movepoint = Build.Obj("MovePoint", null, 0, 0, 0, false);
             GameObject focus = Build.Obj("AttackFocus", null, 0, 0, 0, false);
             runs.m_attackFocus = Build.Anim(focus, Build.Loop("focus"));
+        }
+
+        /// <summary>A hero's animation, shadow and potential, and its HUD entry in row y: portrait, HP bar, damage flash, revive count-down.</summary>
+        static void Hero(GClient hero, List<Clip> clips, Transform hud, string portrait, float y, out GameObject shadow, out GameObject potential,
+            out UISprite portraitSprite, out UISlider hp, out GameObject damaged, out UILabel reviveTime)
+        {
+            string name = hero.gameObject.name;
+            hero.mAnim = Build.Anim(Build.Obj(name + "Anim", hero.transform), clips);
+            shadow = Build.Obj(name + "Shadow", hero.transform);
+            potential = Build.Obj(name + "Potential", hero.transform, 0, 0, 0, false);
+            portraitSprite = Build.Sprite(name + "Portrait", hud, portrait, 0, y, 60, 60);
+            hp = Build.Slider(name + "HP", hud, 70, y);
+            damaged = Build.Sprite(name + "Damaged", hud, "damaged", 0, y, 60, 60, false).gameObject;
+            reviveTime = Build.Label(name + "ReviveTime", hud, "", 0, y, 60, 40, false);
         }
 
         // ---------------------------------------------------------------- GameEnding
