@@ -13,7 +13,7 @@ namespace GameHost
             foreach (Clip c in Build.Directions("move", 0.8f, true)) yield return c;
         }
 
-        /// <summary>The monkey king and his clones: four hits an attack (a quarter of his attack each), spin, tornado, magic stick and clones.</summary>
+        /// <summary>The player's hero and his clones: four hits an attack (a quarter of his attack each), spin, tornado, magic stick and clones.</summary>
         public static List<Clip> Player()
         {
             List<Clip> list = new List<Clip>(IdleMove());

@@ -108,7 +108,7 @@ namespace GameHost
             return root;
         }
 
-        /// <summary>The monkey king's clone: a GPlayer that needs only its animation.</summary>
+        /// <summary>The player's hero's clone: a GPlayer that needs only its animation.</summary>
         static GameObject Clone()
         {
             GameObject root = Build.Obj("Hero00Bunsin", null, 0, 0, 0, true, "Army");
