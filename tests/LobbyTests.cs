@@ -4,7 +4,8 @@ using Xunit;
 
 public class LobbyTests
 {
-	const string Gold00 = "com.elmeren.monkey.gold00";
+	// read once the game has started: the test harness empties the list and Define fills it again
+	static string Gold00 { get { return Define._arrInAppProducts[0]; } }
 
 	static void Ready(Play play)
 	{
@@ -116,10 +117,10 @@ public class LobbyTests
 	{
 		using (Play play = new Play(server: "http://127.0.0.1:9"))
 		{
+			SaveAtTitle(play, 0);
 			GoogleIAB.AddOwnedPurchase(Gold00);
 			try
 			{
-				SaveAtTitle(play, 0);
 				play.ToLobby();
 				play.Tap("BtnQueryInventory");
 				Assert.Null(play.Find("BtnQueryInventory"));
@@ -144,10 +145,10 @@ public class LobbyTests
 	{
 		using (Play play = new Play())
 		{
+			SaveAtTitle(play, 0);
 			GoogleIAB.AddOwnedPurchase(Gold00);
 			try
 			{
-				SaveAtTitle(play, 0);
 				play.ToLobby();
 				play.Do("wait 1");
 				Assert.Null(play.Find("BtnQueryInventory"));
@@ -173,7 +174,7 @@ public class LobbyTests
 			play.Tap("BtnYes");
 			Assert.Equal("2100", Text(play, "Coin"));
 			Assert.Equal(1, Define._isreview);
-			Assert.Contains("url: https://play.google.com/store/apps/details?id=com.elmeren.monkey", play.Output);
+			Assert.Contains("url: https://play.google.com/store/apps/details?id=" + Define.app_bundle_idnr, play.Output);
 			Assert.Equal(2100, SavedCoins());
 			Assert.Equal(1, Define._isreview);
 			ReloadLobby(play, 14, 0);
