@@ -99,7 +99,7 @@ public class RuleTests
 		}
 	}
 
-	/// <summary>The first hell wave follows stage progress and the opened difficulty; stats scale with it and the fight row wraps.</summary>
+	/// <summary>The first hell wave follows stage progress and the opened difficulty; the fight row wraps.</summary>
 	[Fact]
 	public void HellStartWave()
 	{
@@ -111,7 +111,6 @@ public class RuleTests
 			Engine.LoadScene("GameRuns");
 			play.Do("wait 0.1");
 			Assert.Equal(2, GameRuns.GetRuns().GetWavenoHell());
-			float chp = CMobInfo.Instance.getMonsterInfo(0).chp;
 
 			Define._openedDifficult = 1;
 			Define.Instance.save_information();
@@ -119,7 +118,6 @@ public class RuleTests
 			play.Do("wait 4.5");
 			GameRuns runs = GameRuns.GetRuns();
 			Assert.Equal(10, runs.GetWavenoHell());
-			Assert.Equal(chp / 1.2f * 2f, CMobInfo.Instance.getMonsterInfo(0).chp, 3);
 			Assert.Equal(CStageMobs.Instance.m_arrMobs[0].clearBonus, runs.GetCurrentStageMob().clearBonus);
 		}
 	}

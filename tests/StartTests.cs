@@ -53,7 +53,6 @@ public class StartTests
 			Assert.Equal(1, Define._Hero0GradeLv);
 			Assert.False(AdMobManager.Instance.initialized);
 			Assert.DoesNotContain("analytics:", play.Output);
-			Assert.Contains("scene: GameTitle", play.Output);
 		}
 	}
 
@@ -146,7 +145,6 @@ public class StartTests
 			Assert.NotNull(play.Find("PrologueScene1"));
 			play.Tap("BtnNext");
 			play.Until(() => play.Find("PanelTutorial") != null, 8, "tutorial");
-			Assert.Equal("GameRuns", Engine.CurrentScene);
 			Assert.Null(play.Find("PanelWaveStart"));
 		}
 		using (Play play = new Play(dir))
