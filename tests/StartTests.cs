@@ -47,7 +47,7 @@ public class StartTests
 			string id = PushEncryptor.Encrypt(SystemInfo.deviceUniqueIdentifier);
 			Assert.Equal(id, PlayerPrefs.GetString("GAMEID"));
 			Assert.NotNull(GameObject.FindObjectOfType<GoogleIABManager>());
-			string save = PushEncryptor.Decrypt(File.ReadAllText(Path.Combine(play.DataDir, "lang_monkey.dat")));
+			string save = PushEncryptor.Decrypt(File.ReadAllText(Directory.GetFiles(play.DataDir, "*.dat")[0]));
 			Assert.StartsWith("<catalog>", save);
 			Assert.Contains("<GAMEID>" + id + "</GAMEID>", save);
 			Assert.Equal(1, Define._Hero0GradeLv);
