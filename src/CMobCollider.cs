@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Globalization;
 
 /// <summary>
 /// A monster's collider box for each of its 8 facings, from Data/mobcollider
@@ -41,15 +40,10 @@ public class CMobCollider
 
 		for (int y = 1; y < grid.GetUpperBound(1); y++)
 		{
-			int kind = (int)Number(grid, 0, y);
-			int dir = (int)Number(grid, 1, y);
-			m_arrCollider[kind].center[dir - 1] = new Vector3(Number(grid, 2, y), Number(grid, 3, y), Number(grid, 4, y));
-			m_arrCollider[kind].size[dir - 1] = new Vector3(Number(grid, 5, y), Number(grid, 6, y), Number(grid, 7, y));
+			int kind = (int)CSVReader.Number(grid, 0, y);
+			int dir = (int)CSVReader.Number(grid, 1, y);
+			m_arrCollider[kind].center[dir - 1] = new Vector3(CSVReader.Number(grid, 2, y), CSVReader.Number(grid, 3, y), CSVReader.Number(grid, 4, y));
+			m_arrCollider[kind].size[dir - 1] = new Vector3(CSVReader.Number(grid, 5, y), CSVReader.Number(grid, 6, y), CSVReader.Number(grid, 7, y));
 		}
-	}
-
-	static float Number(string[,] grid, int x, int y)
-	{
-		return float.Parse(grid[x, y], CultureInfo.InvariantCulture);
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Globalization;
 
 /// <summary>
 /// Monster stats per kind from Data/mobinfo (kind, speed, range, delay, atk, dhp, harmp, chp,
@@ -63,20 +62,15 @@ public class CMobInfo
 		for (int y = 1; y < grid.GetUpperBound(1); y++)
 		{
 			iMobinfo info = new iMobinfo();
-			info.speed = Number(grid, 1, y);
-			info.range = Number(grid, 2, y);
-			info.delay = Number(grid, 3, y);
-			info.atk = Number(grid, 4, y);
-			info.dhp = Number(grid, 5, y);
-			info.harmp = Number(grid, 6, y);
-			info.chp = Number(grid, 7, y);
-			info.coins = (int)Number(grid, 8, y);
-			m_arrBase[(int)Number(grid, 0, y)] = info;
+			info.speed = CSVReader.Number(grid, 1, y);
+			info.range = CSVReader.Number(grid, 2, y);
+			info.delay = CSVReader.Number(grid, 3, y);
+			info.atk = CSVReader.Number(grid, 4, y);
+			info.dhp = CSVReader.Number(grid, 5, y);
+			info.harmp = CSVReader.Number(grid, 6, y);
+			info.chp = CSVReader.Number(grid, 7, y);
+			info.coins = (int)CSVReader.Number(grid, 8, y);
+			m_arrBase[(int)CSVReader.Number(grid, 0, y)] = info;
 		}
-	}
-
-	static float Number(string[,] grid, int x, int y)
-	{
-		return float.Parse(grid[x, y], CultureInfo.InvariantCulture);
 	}
 }

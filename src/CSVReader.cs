@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CSVReader
 {
@@ -29,5 +30,11 @@ public class CSVReader
 			}
 		}
 		return grid;
+	}
+
+	/// <summary>The cell at column x, row y read as a number.</summary>
+	public static float Number(string[,] grid, int x, int y)
+	{
+		return float.Parse(grid[x, y], CultureInfo.InvariantCulture);
 	}
 }

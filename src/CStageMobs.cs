@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Globalization;
 
 /// <summary>
 /// The waves of one stage table, one row a wave after the header:
@@ -33,16 +32,16 @@ public class CStageMobs
 		for (int y = 1; y < grid.GetUpperBound(1); y++)
 		{
 			iStageMobs mobs = new iStageMobs();
-			mobs.crule[0] = (int)Number(grid, 1, y);
-			mobs.crule[1] = (int)Number(grid, 2, y);
-			mobs.regentime = Number(grid, 3, y);
-			mobs.clearBonus = (int)Number(grid, 4, y);
+			mobs.crule[0] = (int)CSVReader.Number(grid, 1, y);
+			mobs.crule[1] = (int)CSVReader.Number(grid, 2, y);
+			mobs.regentime = CSVReader.Number(grid, 3, y);
+			mobs.clearBonus = (int)CSVReader.Number(grid, 4, y);
 			for (int i = 0; i < mobs.regenidnr.Length; i++)
 			{
-				mobs.regenidnr[i] = (int)Number(grid, 5 + i, y);
+				mobs.regenidnr[i] = (int)CSVReader.Number(grid, 5 + i, y);
 			}
-			mobs.bossno = (int)Number(grid, 44, y);
-			mobs.raidno = (int)Number(grid, 45, y);
+			mobs.bossno = (int)CSVReader.Number(grid, 44, y);
+			mobs.raidno = (int)CSVReader.Number(grid, 45, y);
 			m_arrMobs.Add(mobs);
 		}
 	}
@@ -58,10 +57,5 @@ public class CStageMobs
 		}
 		m_arrMobs[fightno].CopyTo(mobs);
 		return true;
-	}
-
-	static float Number(string[,] grid, int x, int y)
-	{
-		return float.Parse(grid[x, y], CultureInfo.InvariantCulture);
 	}
 }
