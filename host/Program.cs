@@ -170,6 +170,18 @@ namespace GameHost
 
         static string F(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
 
+        /// <summary>The map position and, with a main camera, the screen position.</summary>
+        static void AppendPosition(StringBuilder sb, GameObject go, Camera main)
+        {
+            Vector3 p = go.transform.position;
+            sb.Append(" pos=(").Append(F(p.x)).Append(',').Append(F(p.y)).Append(')');
+            if (main != null)
+            {
+                Vector3 s = main.WorldToScreenPoint(p);
+                sb.Append(" screen=(").Append(F(s.x)).Append(',').Append(F(s.y)).Append(')');
+            }
+        }
+
         /// <summary>One line for an object, or null when it carries nothing of interest.</summary>
         static string Describe(GameObject go, Camera main)
         {
@@ -177,28 +189,13 @@ namespace GameHost
             GClient client = go.GetComponent<GClient>();
             if (client != null && (go.tag == "Army" || client is GEnemy))
             {
-                Vector3 p = go.transform.position;
-                sb.Append(" pos=(").Append(F(p.x)).Append(',').Append(F(p.y)).Append(')');
-                if (main != null)
-                {
-                    Vector3 s = main.WorldToScreenPoint(p);
-                    sb.Append(" screen=(").Append(F(s.x)).Append(',').Append(F(s.y)).Append(')');
-                }
+                AppendPosition(sb, go, main);
                 sb.Append(" hp=").Append(F(client.chp)).Append('/').Append(F(client.mhp));
                 if (client.mAnim != null && client.mAnim.gameObject.activeInHierarchy && client.mAnim.CurrentClip != null)
                     sb.Append(" anim=").Append(client.mAnim.CurrentClip);
             }
             GGoldMob bat = go.GetComponent<GGoldMob>();
-            if (bat != null)
-            {
-                Vector3 p = go.transform.position;
-                sb.Append(" pos=(").Append(F(p.x)).Append(',').Append(F(p.y)).Append(')');
-                if (main != null)
-                {
-                    Vector3 s = main.WorldToScreenPoint(p);
-                    sb.Append(" screen=(").Append(F(s.x)).Append(',').Append(F(s.y)).Append(')');
-                }
-            }
+            if (bat != null) AppendPosition(sb, go, main);
             GCoin coin = go.GetComponent<GCoin>();
             if (coin != null) sb.Append(" coin=").Append(coin.GetCoin());
             UILabel label = go.GetComponent<UILabel>();
