@@ -36,11 +36,6 @@ public class BattleTests
 		}, maxSeconds, what);
 	}
 
-	static string Text(Play play, string name)
-	{
-		return play.Find(name).GetComponent<UILabel>().text;
-	}
-
 	static void Touch(Play play, Vector3 screen)
 	{
 		play.Do(string.Format(CultureInfo.InvariantCulture, "touch {0} {1}", screen.x, screen.y));
@@ -60,7 +55,7 @@ public class BattleTests
 			GameRuns runs = Battle(play);
 			int coin0 = Define._coin;
 			Run(play, () => play.Find("PanelWaveStart") != null, 4, "wave notice");
-			Assert.Equal("WAVE 1", Text(play, "WaveText"));
+			Assert.Equal("WAVE 1", play.Text("WaveText"));
 			Dictionary<GameObject, string> seen = new Dictionary<GameObject, string>();
 			Run(play, () =>
 			{
@@ -73,16 +68,16 @@ public class BattleTests
 			play.Do("wait 0.1");
 			Assert.Equal("M00:3 M01:2 M02:1", string.Join(" ", seen.Values.GroupBy(n => n).OrderBy(g => g.Key).Select(g => g.Key + ":" + g.Count())));
 			Assert.Empty(GameObject.FindGameObjectsWithTag("Mob"));
-			Assert.Equal("6", Text(play, "KillCount"));
-			Assert.Equal("50", Text(play, "ClearBonusGold"));
+			Assert.Equal("6", play.Text("KillCount"));
+			Assert.Equal("50", play.Text("ClearBonusGold"));
 			int coins = runs.GetCoins();
 			Assert.True(coins > 0, "no coin picked up");
-			Assert.Equal((coin0 + coins).ToString(), Text(play, "TotalGold"));
+			Assert.Equal((coin0 + coins).ToString(), play.Text("TotalGold"));
 			play.Tap("BtnNext");
 			play.Until(() => Engine.CurrentScene == "GameLobby" && GameObject.FindObjectOfType<AutoFade>() == null, 6, "lobby");
 			Assert.Equal(1, Define._stageno);
 			Assert.Equal(coin0 + coins + 50, Define._coin);
-			Assert.Equal(Define._coin.ToString(), Text(play, "Coin"));
+			Assert.Equal(Define._coin.ToString(), play.Text("Coin"));
 		}
 	}
 
@@ -175,7 +170,7 @@ public class BattleTests
 			GameObject grave = Engine.Objects.Last(o => o != null && o.name == "HeroGrave");
 			Assert.Equal(player.transform.position.x, grave.transform.position.x);
 			Assert.Null(play.Find("PlayerAnim"));
-			Assert.Equal("19", Text(play, "PlayerReviveTime"));
+			Assert.Equal("19", play.Text("PlayerReviveTime"));
 			Assert.Equal("play_hero00_01", player.m_portrait.spriteName);
 			Run(play, () => runs.jupalgae.setDamagePointWithPoint(1000000) == 1, 5, "ally 1 down");
 			Run(play, () => runs.saojung.setDamagePointWithPoint(1000000) == 1, 5, "ally 2 down");
@@ -214,8 +209,8 @@ public class BattleTests
 			Run(play, () => play.Find("PanelWarning") == null && GameObject.FindGameObjectsWithTag("Mob").Length > 0, 5, "raid wave");
 			Run(play, () => play.Find("PanelResult") != null, 90, "result");
 			play.Do("wait 0.1");
-			Assert.Equal("12", Text(play, "KillCount"));
-			Assert.Equal("70", Text(play, "ClearBonusGold"));
+			Assert.Equal("12", play.Text("KillCount"));
+			Assert.Equal("70", play.Text("ClearBonusGold"));
 			play.Tap("BtnNext");
 			Run(play, () => play.Find("PanelBonusGame") != null, 2, "bonus panel");
 			play.Tap("BtnNext");
@@ -242,7 +237,7 @@ public class BattleTests
 			Run(play, () => Ready("BtnSkill1"), 12, "skill 1 ready");
 			Assert.InRange(Time.time - t0, 9.9f, 10.2f);
 			Assert.False(Ready("BtnSkill0"));
-			Assert.Equal("2", Text(play, "RemainSkillTime0"));
+			Assert.Equal("2", play.Text("RemainSkillTime0"));
 			Assert.Null(play.Find("RemainSkillTime2"));
 			Assert.Equal(0f, runs.m_ProgressSkill[2].value);
 			play.Tap("BtnPause");
@@ -344,16 +339,16 @@ public class BattleTests
 			GameRuns runs = Battle(play, () => Define._Hero1HolyGraceLv = 4);
 			GGuarder guarder = runs.guarder;
 			Run(play, () => runs.gamestate == GameRuns.EState.ST_RUNNING, 6, "fight");
-			Assert.Equal("300 / 300", Text(play, "GuarderBarrier"));
+			Assert.Equal("300 / 300", play.Text("GuarderBarrier"));
 			float hp = guarder.chp;
 			Assert.Equal(0, guarder.setDamagePointWithPoint(290));
 			Assert.Equal(hp, guarder.chp);
-			Assert.Equal("10 / 300", Text(play, "GuarderBarrier"));
+			Assert.Equal("10 / 300", play.Text("GuarderBarrier"));
 			Assert.Equal(GGuarder.STATE.IS_IDLE_INIT, guarder.state);
 			guarder.setDamagePointWithPoint(40);
 			Assert.Equal(hp - 30, guarder.chp);
 			Assert.Equal(30, runs.damageno);
-			Assert.Equal("0 / 300", Text(play, "GuarderBarrier"));
+			Assert.Equal("0 / 300", play.Text("GuarderBarrier"));
 			Assert.Equal(GGuarder.STATE.IS_DAMAGED, guarder.state);
 			Assert.Equal(0, guarder.setDamagePointWithPoint(100));
 			Assert.Equal(hp - 30, guarder.chp);

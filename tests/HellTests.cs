@@ -19,11 +19,6 @@ public class HellTests
 		return GameRuns.GetRuns();
 	}
 
-	static string Label(Play play, string name)
-	{
-		return play.Find(name).GetComponent<UILabel>().text;
-	}
-
 	/// <summary>Hell notice, kill label, double gold, waves cycling stagehell with raised stats on the wrap, hell result after two passes with the top score saved.</summary>
 	[Fact]
 	public void HellRun()
@@ -32,13 +27,13 @@ public class HellTests
 		{
 			GameRuns runs = ToHell(play);
 			play.Do("wait 2.5");
-			Assert.Equal("HELL MODE", Label(play, "WaveText"));
+			Assert.Equal("HELL MODE", play.Text("WaveText"));
 			Assert.Contains("sound: mob", play.Output);
 			play.Until(() => GameObject.FindGameObjectsWithTag("Mob").Length > 0, 8, "mobs");
 			runs.TempClearGame(0);
 			int kills = runs.kill_count;
 			Assert.True(kills > 0, "no kills");
-			Assert.Equal(kills + "KILL", Label(play, "HellCurrentKillNum"));
+			Assert.Equal(kills + "KILL", play.Text("HellCurrentKillNum"));
 
 			int gold = runs.GetCoins();
 			Vector3 p = runs.player.transform.localPosition;
@@ -46,7 +41,7 @@ public class HellTests
 			coin.GetComponent<GCoin>().create_coin("", 30000, (int)p.x + 10, (int)p.y, 10);
 			play.Do("wait 0.7");
 			Assert.Equal(gold + 20, runs.GetCoins());
-			Assert.Equal((Define._coin + gold + 20).ToString(), Label(play, "TotalGold"));
+			Assert.Equal((Define._coin + gold + 20).ToString(), play.Text("TotalGold"));
 
 			int count = CStageMobs.Instance.m_arrMobs.Count;
 			Assert.Equal(10, count);
@@ -63,13 +58,13 @@ public class HellTests
 			play.Do("wait 3");
 			Assert.Equal(count * 2, runs.GetWavenoHell());
 			Assert.NotNull(play.Find("NewTopScore"));
-			Assert.Equal(kills.ToString(), Label(play, "TopScore"));
+			Assert.Equal(kills.ToString(), play.Text("TopScore"));
 			Define._topkillno = 0;
 			Define.Instance.read_information();
 			Assert.Equal(kills, Define._topkillno);
 			Assert.Empty(GameObject.FindGameObjectsWithTag("Mob"));
-			Assert.Equal(kills.ToString(), Label(play, "CurKillCount"));
-			Assert.Equal(runs.GetCoins().ToString(), Label(play, "CurGetGold"));
+			Assert.Equal(kills.ToString(), play.Text("CurKillCount"));
+			Assert.Equal(runs.GetCoins().ToString(), play.Text("CurGetGold"));
 			Assert.Equal(runs.GetCoins(), Define._coin);
 		}
 	}
@@ -127,8 +122,8 @@ public class HellTests
 			play.Until(() => play.Find("PanelResultFailedHell") != null, 6, "hell result");
 			play.Do("wait 0.1");
 			Assert.NotNull(play.Find("NewTopScore"));
-			Assert.Equal(kills.ToString(), Label(play, "CurKillCount"));
-			Assert.Equal(kills.ToString(), Label(play, "TopScore"));
+			Assert.Equal(kills.ToString(), play.Text("CurKillCount"));
+			Assert.Equal(kills.ToString(), play.Text("TopScore"));
 			Define._topkillno = 0;
 			Define.Instance.read_information();
 			Assert.Equal(kills, Define._topkillno);

@@ -43,11 +43,6 @@ public class LobbyTests
 		Ready(play);
 	}
 
-	static string Text(Play play, string name)
-	{
-		return play.Find(name).GetComponent<UILabel>().text;
-	}
-
 	static int SavedCoins()
 	{
 		Define._coin = -1;
@@ -63,7 +58,7 @@ public class LobbyTests
 		{
 			SaveAtTitle(play, 1234);
 			play.ToLobby();
-			Assert.Equal("1234", Text(play, "Coin"));
+			Assert.Equal("1234", play.Text("Coin"));
 			play.Tap("BtnBattle");
 			play.Until(() => Engine.CurrentScene == "GameRuns", 5, "battle");
 		}
@@ -78,7 +73,7 @@ public class LobbyTests
 			SaveAtTitle(play, 0);
 			play.ToLobby();
 			play.Do("key Escape");
-			Assert.Equal("Are you sure quit?", Text(play, "MessageText"));
+			Assert.Equal("Are you sure quit?", play.Text("MessageText"));
 			Assert.Null(play.Find("BtnOK"));
 			play.Tap("BtnNo");
 			Assert.Null(play.Find("PanelMessagebox"));
@@ -104,7 +99,7 @@ public class LobbyTests
 			Assert.Null(play.Find("Loading"));
 			Assert.Null(play.Find("PanelMessagebox"));
 			Assert.Equal(500, Define._coin);
-			Assert.Equal("500", Text(play, "Coin"));
+			Assert.Equal("500", play.Text("Coin"));
 			Assert.Equal(0, Define._ispurchase);
 			Assert.NotNull(play.Find("RemoveADCash"));
 			Assert.Equal(500, SavedCoins());
@@ -126,7 +121,7 @@ public class LobbyTests
 				Assert.Null(play.Find("BtnQueryInventory"));
 				play.Until(() => Define._coin == 15000, 2, "restored gold");
 				play.Do("wait 0.5");
-				Assert.Equal("15000", Text(play, "Coin"));
+				Assert.Equal("15000", play.Text("Coin"));
 				Assert.Null(play.Find("Loading"));
 				Assert.Null(play.Find("PanelMessagebox"));
 				Assert.Equal(1, Define._ispurchase);
@@ -170,9 +165,9 @@ public class LobbyTests
 			GameRuns._ClearStageNo = 9;
 			play.ToLobby();
 			Assert.Equal(-1, GameRuns._ClearStageNo);
-			Assert.Equal(Localization.Get("Review"), Text(play, "MessageText"));
+			Assert.Equal(Localization.Get("Review"), play.Text("MessageText"));
 			play.Tap("BtnYes");
-			Assert.Equal("2100", Text(play, "Coin"));
+			Assert.Equal("2100", play.Text("Coin"));
 			Assert.Equal(1, Define._isreview);
 			Assert.Contains("url: https://play.google.com/store/apps/details?id=" + Define.app_bundle_idnr, play.Output);
 			Assert.Equal(2100, SavedCoins());

@@ -74,9 +74,20 @@ public sealed class Play : IDisposable
 		}
 	}
 
-	public void ToTitle()
+	/// <summary>The active label of that name's text.</summary>
+	public string Text(string name)
+	{
+		return Find(name).GetComponent<UILabel>().text;
+	}
+
+	public void ReachTitle()
 	{
 		Until(() => Engine.CurrentScene == "GameTitle" && GameObject.FindObjectOfType<AutoFade>() == null, 10, "title");
+	}
+
+	public void ToTitle()
+	{
+		ReachTitle();
 		Tap("BtnPressAnyTab");
 	}
 

@@ -11,11 +11,6 @@ using Xunit;
 
 public class StartTests
 {
-	static void ReachTitle(Play play)
-	{
-		play.Until(() => Engine.CurrentScene == "GameTitle" && GameObject.FindObjectOfType<AutoFade>() == null, 10, "title");
-	}
-
 	/// <summary>Runs frames with a short real pause each, so the resource check's HTTP answer can arrive; then the title.</summary>
 	static void ReachTitleOnline()
 	{
@@ -43,7 +38,7 @@ public class StartTests
 	{
 		using (Play play = new Play())
 		{
-			ReachTitle(play);
+			play.ReachTitle();
 			string id = PushEncryptor.Encrypt(SystemInfo.deviceUniqueIdentifier);
 			Assert.Equal(id, PlayerPrefs.GetString("GAMEID"));
 			Assert.NotNull(GameObject.FindObjectOfType<GoogleIABManager>());
@@ -115,7 +110,7 @@ public class StartTests
 			play.Tap("BtnClose");
 			Assert.Null(play.Find("PanelMoreGame"));
 			play.Tap("BtnHellGame");
-			Assert.Equal("Hell mode opens after you beat the first boss.", play.Find("MessageText").GetComponent<UILabel>().text);
+			Assert.Equal("Hell mode opens after you beat the first boss.", play.Text("MessageText"));
 			play.Do("wait 2");
 			Assert.Equal("GameTitle", Engine.CurrentScene);
 			Assert.Null(GameObject.FindObjectOfType<AutoFade>());
@@ -123,7 +118,7 @@ public class StartTests
 		Define._enablesound = Define._enablemusic = Define._enablebattery = true;
 		using (Play play = new Play(dir))
 		{
-			ReachTitle(play);
+			play.ReachTitle();
 			Assert.False(Define._enablesound || Define._enablemusic || Define._enablebattery);
 			Assert.True(play.Scene<GameTitle>().m_objDisableBGM.activeSelf);
 			Assert.DoesNotContain("sound: bgm_title", play.Output);
@@ -163,21 +158,21 @@ public class StartTests
 		using (Play play = new Play())
 		{
 			dir = play.DataDir;
-			ReachTitle(play);
+			play.ReachTitle();
 			Define._coin = 1234;
 			Define._stageno = 5;
 			Define.Instance.save_information();
 		}
 		using (Play play = new Play(dir))
 		{
-			ReachTitle(play);
+			play.ReachTitle();
 			Assert.Equal(1234, Define._coin);
 			Assert.Equal(5, Define._stageno);
 			PlayerPrefs.SetString("GAMEID", PushEncryptor.Encrypt("another device"));
 		}
 		using (Play play = new Play(dir))
 		{
-			ReachTitle(play);
+			play.ReachTitle();
 			Assert.Equal(0, Define._coin);
 			Assert.Equal(0, Define._stageno);
 		}
@@ -189,7 +184,7 @@ public class StartTests
 	{
 		using (Play play = new Play())
 		{
-			ReachTitle(play);
+			play.ReachTitle();
 			Define._stageno = Define.MAX_WAVE;
 			Define._Hero0GradeLv = 0;
 			Define._Hero2GigaSmashLv = 0;
@@ -226,7 +221,7 @@ public class StartTests
 	{
 		using (Play play = new Play())
 		{
-			ReachTitle(play);
+			play.ReachTitle();
 			Camera cam = play.Find("ViewportCamera").GetComponent<Camera>();
 			Assert.Equal(new Rect(0.25f, 0.25f, 0.5f, 0.5f), cam.rect);
 			Assert.Equal(0.5f, cam.orthographicSize, 4);
