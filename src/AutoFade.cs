@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Changes scene behind a fade: waits fadeOut seconds, loads the scene, waits fadeIn seconds,
 /// then calls did_fade_end() on the new scene's GameBasic (the object tagged "GameState"). A call
-/// made before a running fade has loaded its scene is ignored. Times are real seconds, so a paused game (timeScale 0)
-/// still changes scene. Nothing is drawn, so the colour is not kept.
+/// made before a running fade has loaded its scene is ignored. Times are real seconds, so a paused
+/// game (timeScale 0) still changes scene. Nothing is drawn, so the colour is not kept.
 /// </summary>
 public class AutoFade : MonoBehaviour
 {
