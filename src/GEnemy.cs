@@ -56,10 +56,10 @@ public class GEnemy : GClient
 	public void ReplacePositionInTile()
 	{
 		int tileSize = GStage.Instance.GetTileWidth();
-		// Integer division snaps to the tile grid, then half a tile is added to land on the tile
+		// Division rounded down snaps to the tile grid, then half a tile is added to land on the tile
 		// centre. With tileSize 32 and x 70: 70/32*32 = 64, plus 16 gives 80.
 		int x = (int)this.transform.localPosition.x / tileSize * tileSize + tileSize/2;
-		int y = (int)this.transform.localPosition.y / tileSize * tileSize + tileSize/2;
+		int y = Mathf.FloorToInt(this.transform.localPosition.y / tileSize) * tileSize + tileSize/2;
 
 		GameDefine.Define.Instance.setPosition(this.transform,x,y);
 	}
@@ -369,9 +369,9 @@ public class GEnemy : GClient
 			return ;		
 		
 		int src_x = (int)iv.x / tileSize;
-		int src_y = (int)iv.y / tileSize;
+		int src_y = Mathf.FloorToInt(iv.y / tileSize);
 		int dst_x = (int)v.x / tileSize;
-		int dst_y = (int)v.y / tileSize;
+		int dst_y = Mathf.FloorToInt(v.y / tileSize);
 		
 		iNode m = GStage.Instance.findPath(src_x,src_y,dst_x,dst_y);
 		if( m != null ){

@@ -174,12 +174,12 @@ public class GGuarder : GClient
 		
 		int sizeStage = GStage.Instance.GetTileWidth();
 		 
-		// Within one tile the path search is skipped and iPath stays empty, so IS_ENTERING never
-		// switches to moving.
+		// Within one tile the path search is skipped and iPath stays empty, so the guarder stays
+		// where it is.
 		if (GMath.Instance.GetLength(d.x, d.y, pos.x, pos.y) <= sizeStage)
 			return; // too close
 
-		iNode list = GStage.Instance.findPath((int)(pos.x / sizeStage), (int)(pos.y / sizeStage), (int)(d.x / sizeStage), (int)(d.y / sizeStage));
+		iNode list = GStage.Instance.findPath((int)(pos.x / sizeStage), Mathf.FloorToInt(pos.y / sizeStage), (int)(d.x / sizeStage), Mathf.FloorToInt(d.y / sizeStage));
 		if (list != null)
 		{
 			iNode targ = list;
@@ -302,6 +302,11 @@ public class GGuarder : GClient
 						
 						GameRuns.GetRuns().setWarningtimer(4.0f);
 					}
+					else
+					{
+						state = STATE.IS_IDLE_INIT;
+						setAction("idle00");
+					}
 
 				}
 				break;
@@ -355,9 +360,9 @@ public class GGuarder : GClient
 		// Backup points are snapped to tile centres: e.g. tile 64, x 200 gives (int)(200/64)*64+32
 		// = 224.
 		backupL.x = (int)(backupL.x / size) * size + midsize;
-		backupL.y = (int)(backupL.y / size) * size + midsize;
+		backupL.y = Mathf.FloorToInt(backupL.y / size) * size + midsize;
 		backupR.x = (int)(backupR.x / size) * size + midsize;
-		backupR.y = (int)(backupR.y / size) * size + midsize;
+		backupR.y = Mathf.FloorToInt(backupR.y / size) * size + midsize;
 	}
 	
 	public void initialize_position(Vector2 pos)
@@ -471,6 +476,7 @@ public class GGuarder : GClient
 	{
 		chp 	= getMaxHP();
 		cbarrier = getMaxBarrier();
+		m_strBarrierPoint.text	= ((int)cbarrier).ToString() + " / " + mbarrier.Int;
 		life 	= 0;
 		cdmgp	= 0.0f;
 	}

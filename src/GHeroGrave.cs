@@ -146,17 +146,17 @@ public class GHeroGrave : MonoBehaviour
 					case 1:
 						GPlayer _client1 = (GPlayer)m_client;
 				
-						_client1.m_strReviveTime.text		= ((int)(m_timeMax - m_timer)).ToString();
+						_client1.m_strReviveTime.text		= ((int)(m_timeMax - (int)m_timer)).ToString();
 						break;
 					case 3:
 						GJupalgae	_client3 = (GJupalgae)m_client;
 						
-						_client3.m_strReviveTime.text		= ((int)(m_timeMax - m_timer)).ToString();
+						_client3.m_strReviveTime.text		= ((int)(m_timeMax - (int)m_timer)).ToString();
 						break;
 					case 4:
 						GSaojung	_client4 = (GSaojung)m_client;
 						
-						_client4.m_strReviveTime.text		= ((int)(m_timeMax - m_timer)).ToString();
+						_client4.m_strReviveTime.text		= ((int)(m_timeMax - (int)m_timer)).ToString();
 						break;
 				}
 

@@ -23,9 +23,8 @@ public class GObject : MonoBehaviour {
   public Vector3 getWPosition()
   {
     int width = GStage.Instance.GetTileWidth();
-    // This does float division and then multiplies back, so the position is returned unchanged and
-    // is not snapped to the tile grid.
-    return new Vector3((transform.localPosition.x / width) * width, (transform.localPosition.y / width) * width, transform.localPosition.z);
+    // The position snapped down to the tile grid.
+    return new Vector3(Mathf.FloorToInt(transform.localPosition.x / width) * width, Mathf.FloorToInt(transform.localPosition.y / width) * width, transform.localPosition.z);
   }
 
   public virtual void userTriggerEvent(SmoothMoves.UserTriggerEvent evt)

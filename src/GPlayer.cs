@@ -744,7 +744,7 @@ public class GPlayer : GClient
                     if( myPos.y < -1423f ) myPos.y = -1423f;
 			
                     int bx = (int)( myPos.x / (float)GStage.Instance.GetTileWidth() );
-                    int by = (int)( myPos.y / (float)GStage.Instance.GetTileWidth() );
+                    int by = Mathf.FloorToInt( myPos.y / (float)GStage.Instance.GetTileWidth() );
                     // Map value 1 blocks the step; the hero stays put with no other change this
                     // frame.
                     if( GStage.Instance.GetMapValue(bx,by) == 1 )
@@ -1140,12 +1140,12 @@ public class GPlayer : GClient
 		int tileWidth = GStage.Instance.GetTileWidth();
 		int half = tileWidth / 2;
 		
-		// Snaps each backup point to the centre of its tile by integer division. Example: tile 40,
+		// Snaps each backup point to the centre of its tile, rounding down. Example: tile 40,
 		// x 95 gives 80 + 20 = 100.
 		backupL.x = (int)backupL.x / tileWidth * tileWidth + half;
-		backupL.y = (int)backupL.y / tileWidth * tileWidth + half;
+		backupL.y = Mathf.FloorToInt(backupL.y / tileWidth) * tileWidth + half;
 		backupR.x = (int)backupR.x / tileWidth * tileWidth + half;
-		backupR.y = (int)backupR.y / tileWidth * tileWidth + half;
+		backupR.y = Mathf.FloorToInt(backupR.y / tileWidth) * tileWidth + half;
 		
 	}
 	

@@ -10,8 +10,8 @@ public class GProgressBar : MonoBehaviour
 	{
 		set
 		{
-			// Exactly 0 and 1 use their own clips. Values in between scrub the progress clip, so
-			// 0.25 is a quarter through.
+			// Exactly 0 and 1 use their own clips. Values in between hold the progress clip at that
+			// point, so 0.25 is a quarter through.
 			value = Mathf.Clamp01(value);
 	
 			if (value == 0.0f)
@@ -22,6 +22,7 @@ public class GProgressBar : MonoBehaviour
 			{
 				progressBarAnimation.Play("progress");
 				progressBarAnimation["progress"].normalizedTime = value;
+				progressBarAnimation["progress"].speed = 0.0f;
 			}
 		}
 	}

@@ -117,7 +117,7 @@ public class GStage : MonoBehaviour
 
 	}
 	
-	void OnDisable()
+	void OnDestroy()
 	{
 		m_map = null;
 		m_nodeStack = null;
@@ -172,7 +172,7 @@ public class GStage : MonoBehaviour
 		ms.Close();
 
 		Resource = null;
-		return false;
+		return true;
 	}
 	
 	public void resetPath()
@@ -244,6 +244,22 @@ public class GStage : MonoBehaviour
 		}
 	}
 	
+	// Takes src out of the list that starts at head and returns the list's new head.
+	iNode removeNode(iNode head, iNode src)
+	{
+		iNode node = head;
+		if (node == src) {
+			head = src.next;
+		}else {
+			while (node.next != src)
+				node = node.next;
+			node.next = src.next;
+		}
+		
+		src.next = null;
+		return head;
+	}
+	
 	void makeChildSub(iNode node, int x, int y, int tx, int ty)
 	{
 		iNode check;
@@ -267,6 +283,8 @@ public class GStage : MonoBehaviour
 				check.prev = node;
 				check.g = g;
 				check.f = check.h + check.g;
+				m_OpenNode = removeNode(m_OpenNode, check);
+				insertNode(check);
 			}
 
 		}else if ((check = isClosed(x, y)) != null) {
@@ -282,6 +300,8 @@ public class GStage : MonoBehaviour
 				check.prev = node;
 				check.g = g;
 				check.f = check.h + check.g;
+				m_ClosedNode = removeNode(m_ClosedNode, check);
+				insertNode(check);
 			}
 
 		}else {

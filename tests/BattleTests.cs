@@ -286,7 +286,7 @@ public class BattleTests
 		}
 	}
 
-	/// <summary>GEnemy.setDamagePoint: stun at the harm threshold, knock-back one tile away from the player at the damage threshold, a kill returns 1 and drops the kind's coins, a dead monster takes nothing.</summary>
+	/// <summary>GEnemy.setDamagePoint: stun at the harm threshold, knock-back one tile away from the player at the damage threshold, the HP bar holds at the HP lost, a kill returns 1 and drops the kind's coins, a dead monster takes nothing.</summary>
 	[Fact]
 	public void MonsterDamageStunsKnocksBackAndKillsDroppingACoin()
 	{
@@ -313,6 +313,7 @@ public class BattleTests
 			Assert.Equal(4, mob.state);
 			play.Tap("BtnResume");
 			play.Do("wait 0.1");
+			Assert.Equal(1 - mob.chp / mob.mhp, mob.m_hpGage.progressBarAnimation["progress"].normalizedTime, 3);
 			Vector3 after = mob.transform.position;
 			Assert.Equal(40f, Vector2.Distance(new Vector2(before.x, before.y), new Vector2(after.x, after.y)), 1);
 			Assert.True(Vector2.Distance(new Vector2(after.x, after.y), new Vector2(player.x, player.y)) > Vector2.Distance(new Vector2(before.x, before.y), new Vector2(player.x, player.y)) + 39);
@@ -330,7 +331,7 @@ public class BattleTests
 		}
 	}
 
-	/// <summary>GGuarder's barrier: it absorbs hits first, only the overflow costs HP and staggers, hits while staggered are ignored, and an overflow of half the HP makes the guarder flee with the warning.</summary>
+	/// <summary>GGuarder's barrier: it absorbs hits first, only the overflow costs HP and staggers, hits while staggered are ignored, an overflow of half the HP makes the guarder flee with the warning, and with nowhere farther to flee it lands and stands.</summary>
 	[Fact]
 	public void GuarderBarrierAbsorbsFirstAndHeavyDamageMakesItFlee()
 	{
@@ -362,6 +363,16 @@ public class BattleTests
 			Assert.NotNull(play.Find("Warning"));
 			Run(play, () => guarder.state == GGuarder.STATE.IS_IDLE_INIT, 20, "flight over");
 			Assert.True(Vector2.Distance(new Vector2(home.x, home.y), new Vector2(guarder.transform.position.x, guarder.transform.position.y)) > 100, "guarder did not flee");
+
+			Vector2[] flee = (Vector2[])typeof(GGuarder).GetField("iRunAway", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(guarder);
+			for (int i = 0; i < flee.Length; i++)
+			{
+				flee[i] = new Vector2(guarder.transform.position.x, guarder.transform.position.y);
+			}
+			guarder.chp = guarder.getMaxHP();
+			guarder.setDamagePointWithPoint(300);
+			Assert.Equal(GGuarder.STATE.IS_ENTERING, guarder.state);
+			Run(play, () => guarder.state == GGuarder.STATE.IS_IDLE_INIT, 2, "landing with nowhere to flee");
 		}
 	}
 }

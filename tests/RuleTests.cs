@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using GameDefine;
 using UnityEngine;
 using Xunit;
@@ -27,7 +29,7 @@ public class RuleTests
 		return node;
 	}
 
-	/// <summary>A* on the battle map: a path around a blocked tile; of open entries with equal f the older is expanded first; an unreachable target gives a partial path once LIMIT_LOOP is hit.</summary>
+	/// <summary>A* on the battle map: a path around a blocked tile; of open entries with equal f the older is expanded first; an unreachable target gives a partial path once LIMIT_LOOP is hit; a hero's path ends in its goal's tile; the stage still finds paths after it is switched off and on.</summary>
 	[Fact]
 	public void FindPath()
 	{
@@ -65,6 +67,17 @@ public class RuleTests
 			Assert.True(part.h < farthest, "search ran past LIMIT_LOOP to the far end of the map");
 			start = CheckPath(stage, part);
 			Assert.True(start.x == sx && start.y == sy);
+
+			GPlayer player = GameRuns.GetRuns().player;
+			Vector3 goal = new Vector3(p.x, p.y - 130, 0);
+			player.findPath(goal);
+			List<Vector2> path = (List<Vector2>)typeof(GClient).GetField("listPath", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+			Vector2 last = path[path.Count - 1];
+			Assert.True(Mathf.Abs(last.x - goal.x) <= 20 && Mathf.Abs(last.y - goal.y) <= 20, "path ends outside the goal's tile: " + last);
+
+			stage.gameObject.SetActive(false);
+			stage.gameObject.SetActive(true);
+			Assert.NotNull(stage.findPath(bx - 1, -by, tx, -by));
 		}
 	}
 

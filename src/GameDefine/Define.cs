@@ -227,6 +227,7 @@ namespace GameDefine
 
                 StreamReader reader = new StreamReader(filename);
                 string contents = reader.ReadToEnd();
+                reader.Close();
 
                 string output = PushEncryptor.Decrypt(contents);
 
@@ -260,10 +261,7 @@ namespace GameDefine
                     rootNode.AppendChild(node);
                 }
 
-                // The reader is closed only after the decrypted text is parsed, and before the
-                // same path is opened again for writing.
                 string input = PushEncryptor.Encrypt(xmlDoc.OuterXml);
-                reader.Close();
                 mstream.Close();
 
                 StreamWriter sw = new StreamWriter(Define.dataPath + "/lang_monkey.dat");
@@ -434,6 +432,7 @@ namespace GameDefine
 
             StreamReader reader = new StreamReader(dataPath + "/lang_monkey.dat");
             string contents = reader.ReadToEnd();
+            reader.Close();
             if (contents != null && contents.Length > 0)
             {
                 string output = PushEncryptor.Decrypt(contents);
@@ -514,7 +513,6 @@ namespace GameDefine
                     }
                 }
                 mstream.Close();
-                reader.Close();
 
                 // Zero means a level was never stored or was reset; these upgrades are raised to
                 // level 1 as a floor, while the others not listed here may stay at 0.

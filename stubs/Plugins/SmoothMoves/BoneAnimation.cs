@@ -22,6 +22,7 @@ namespace SmoothMoves
         internal (float time, string tag)[] triggers;
         internal float time;
         internal bool fresh;
+        public float speed = 1f;
 
         // Setting it jumps the clip to that point without firing the triggers on the way.
         public float normalizedTime
@@ -101,7 +102,7 @@ namespace SmoothMoves
             if (c == null) return;
             int version = changes;
             float from = c.fresh ? -1f : c.time;
-            float to = c.time + Time.deltaTime;
+            float to = c.time + Time.deltaTime * c.speed;
             c.fresh = false;
             while (true)
             {
