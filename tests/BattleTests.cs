@@ -46,7 +46,7 @@ public class BattleTests
 		return Host.FindButton(button) != null;
 	}
 
-	/// <summary>Job 5: wave notice, the stage's monsters fought to a clear field, coins, result, next stage saved, lobby.</summary>
+	/// <summary>Wave notice, the stage's monsters fought to a clear field, coins, result, next stage saved, lobby.</summary>
 	[Fact]
 	public void ClassicBattleClearsTheWaveAndSavesTheNextStage()
 	{
@@ -81,7 +81,7 @@ public class BattleTests
 		}
 	}
 
-	/// <summary>Job 6: pause and resume, touch to move, touch to target, skill button and cooldown, locked skills, swipe spin.</summary>
+	/// <summary>Pause and resume, touch to move, touch to target, skill button and cooldown, locked skills, swipe spin.</summary>
 	[Fact]
 	public void BattleControlsMoveTargetSkillSpinAndPause()
 	{
@@ -148,7 +148,7 @@ public class BattleTests
 		}
 	}
 
-	/// <summary>Job 7: the boss stage's panel and meteors with camera shake, a hero's death, grave and revival, fallen allies and guarder stay down, the guarder's fall and the failed panel; the hell top score stays.</summary>
+	/// <summary>The boss stage's panel and meteors with camera shake, a hero's death, grave and revival, fallen allies and guarder stay down, the guarder's fall and the failed panel; the hell top score stays.</summary>
 	[Fact]
 	public void BossMeteorsKillAHeroWhoRevivesThenTheGuarderFalls()
 	{
@@ -196,7 +196,7 @@ public class BattleTests
 		}
 	}
 
-	/// <summary>Job 7: a stage with a raid: the warning, the raid wave, the result, then the bonus panel leads to the lobby.</summary>
+	/// <summary>A stage with a raid: the warning, the raid wave, the result, then the bonus panel leads to the lobby.</summary>
 	[Fact]
 	public void RaidStageWarnsFightsTheRaidWaveAndEndsWithTheBonusPanel()
 	{

@@ -50,7 +50,7 @@ public class LobbyTests
 		return Define._coin;
 	}
 
-	/// <summary>Job 4: the lobby shows the saved coins and its battle button starts the battle.</summary>
+	/// <summary>The lobby shows the saved coins and its battle button starts the battle.</summary>
 	[Fact]
 	public void Lobby()
 	{
@@ -179,7 +179,7 @@ public class LobbyTests
 		}
 	}
 
-	/// <summary>Job 9: clearing the last stage leads to the ending, which opens nightmare; the title then shows hard mode.</summary>
+	/// <summary>Clearing the last stage leads to the ending, which opens nightmare; the title then shows hard mode.</summary>
 	[Fact]
 	public void Ending()
 	{

@@ -32,7 +32,7 @@ public class StartTests
 		return port;
 	}
 
-	/// <summary>Job 1: offline start-up stores the device id, starts billing, creates the save from the template, reads it and reaches the title.</summary>
+	/// <summary>Offline start-up stores the device id, starts billing, creates the save from the template, reads it and reaches the title.</summary>
 	[Fact]
 	public void StartUpOffline()
 	{
@@ -51,7 +51,7 @@ public class StartTests
 		}
 	}
 
-	/// <summary>Job 1 online: the server's flags are applied and AdMob started; with no server the check fails and the title still comes.</summary>
+	/// <summary>Online start-up: the server's flags are applied and AdMob started; with no server the check fails and the title still comes.</summary>
 	[Fact]
 	public void ResourceCheckOnline()
 	{
@@ -87,7 +87,7 @@ public class StartTests
 		}
 	}
 
-	/// <summary>Job 2: tap to start, options saved and read back next run, more-games panel, hell mode locked.</summary>
+	/// <summary>Tap to start, options saved and read back next run, more-games panel, hell mode locked.</summary>
 	[Fact]
 	public void Title()
 	{
@@ -125,7 +125,7 @@ public class StartTests
 		}
 	}
 
-	/// <summary>Job 3: the first normal play shows the prologue (taps taken while it fades in), then the battle with the tutorial; a later play goes to the lobby.</summary>
+	/// <summary>The first normal play shows the prologue (taps taken while it fades in), then the battle with the tutorial; a later play goes to the lobby.</summary>
 	[Fact]
 	public void PrologueThenTutorial()
 	{
@@ -150,7 +150,7 @@ public class StartTests
 		}
 	}
 
-	/// <summary>Job 10: coins and stage saved through the game are read back next run; a save from another device is ignored.</summary>
+	/// <summary>Coins and stage saved through the game are read back next run; a save from another device is ignored.</summary>
 	[Fact]
 	public void SaveKeptAcrossRuns()
 	{
@@ -204,7 +204,7 @@ public class StartTests
 		}
 	}
 
-	/// <summary>Job 11: the game boots into GameToChange, which loads its target, the logo, after its two 0.2 s steps.</summary>
+	/// <summary>The game boots into GameToChange, which loads its target, the logo, after its two 0.2 s steps.</summary>
 	[Fact]
 	public void GameToChangeLoadsTarget()
 	{
