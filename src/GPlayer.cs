@@ -306,7 +306,7 @@ public class GPlayer : GClient
 			int ax = GMath.Instance.ToDegree( a );
 			return (float)ax;
 		}
-		return (float)0;
+		return 0f;
 	}
 	// 플레이어가 돌리는 정도이동하는 경우 true
 	private bool checkTouchIsRotation(){
@@ -669,7 +669,7 @@ public class GPlayer : GClient
 				// Clone damage is the hero's base attack scaled by the clone percent, split across
 				// four hits. Example: att 100, clone att 40 gives 40, so 10 per hit.
 				int atti = Mathf.RoundToInt( _BaseInfo[ GameDefine.Define._Hero0GradeLv ].att * (_Bunsin[ GameDefine.Define._Hero0BunsinLv ].att * 0.01f ));
-				atkp = (float)(atti / 4f);
+				atkp = atti / 4f;
                 if ( runs.potentialpower != 0f ){
 					atkp = atkp * runs.potentialpower;
 				}
@@ -743,8 +743,8 @@ public class GPlayer : GClient
                     if( myPos.y > -250f ) myPos.y = -250f;
                     if( myPos.y < -1423f ) myPos.y = -1423f;
 			
-                    int bx = (int)( myPos.x / (float)GStage.Instance.GetTileWidth() );
-                    int by = Mathf.FloorToInt( myPos.y / (float)GStage.Instance.GetTileWidth() );
+                    int bx = (int)( myPos.x / GStage.Instance.GetTileWidth() );
+                    int by = Mathf.FloorToInt( myPos.y / GStage.Instance.GetTileWidth() );
                     // Map value 1 blocks the step; the hero stays put with no other change this
                     // frame.
                     if( GStage.Instance.GetMapValue(bx,by) == 1 )
@@ -889,13 +889,13 @@ public class GPlayer : GClient
 		// 이동
 		case 1:
 				if( targets != null ){ //타겟대상이 있다.
-					float rg = GMath.Instance.GetLength(pos, ((GEnemy)targets).transform.localPosition);
+					float rg = GMath.Instance.GetLength(pos, targets.transform.localPosition);
 
 					if( (int)rg <= (int)rangeNorm + 8 ){
 						m_timerTouch = 0;
                         moveEnable = false;
 						state = 2;
-						base.findDirection( ((GEnemy)targets).transform.localPosition );
+						base.findDirection( targets.transform.localPosition );
 						setAction(ConvertAnimName("attack"));
 					}else{
 						float speed = this.speed + _MoveSpeed[ GameDefine.Define._Hero0MoveSpeedLv ].att;
@@ -916,7 +916,7 @@ public class GPlayer : GClient
 								break;
 							}
 							Vector2 lp = listPath[listPath.Count-1];
-							float ss = GMath.Instance.GetLength(((GEnemy)targets).transform.localPosition, lp);
+							float ss = GMath.Instance.GetLength(targets.transform.localPosition, lp);
 							int _tw = GStage.Instance.GetTileWidth();
 							// A path ending two tiles or more from the target is dropped; between
 							// one tile plus 10 and two tiles the hero heads straight for the
@@ -927,7 +927,7 @@ public class GPlayer : GClient
 							}
 
 							if( ss > _tw + 10){
-								target_cp = ((GEnemy)targets).transform.localPosition;
+								target_cp = targets.transform.localPosition;
 								listPath.Clear();
 							}else{
 								target_cp = listPath[0];
