@@ -76,7 +76,7 @@ public virtual void create_client(string path, int idx, int xp, int yp)
 
 	idnr = idx;
 	// Snaps to the tile centre, y rounded down as it is negative: xp 70, tw 32 gives 2*32+16 = 80.
-	GameDefine.Define.Instance.setPosition (transform, (float)((xp / tw) * tw + tw / 2), (float)(Mathf.FloorToInt((float)yp / tw) * tw + tw / 2));
+	GameDefine.Define.Instance.setPosition (transform, (xp / tw) * tw + tw / 2, Mathf.FloorToInt((float)yp / tw) * tw + tw / 2);
 }
 
 public GEnemy GetEnemyTarget()
@@ -258,7 +258,7 @@ public void findPath(Vector3 tp)
 	iNode node;
 	// Positions become tile indices, rounded down so that a negative y lands in the row that maps
 	// back to it below; the target's x is truncated to int first.
-	node = GStage.Instance.findPath((int)(transform.localPosition.x / tw), Mathf.FloorToInt(transform.localPosition.y / tw), (int)((int)tp.x / tw), Mathf.FloorToInt(tp.y / tw));
+	node = GStage.Instance.findPath((int)(transform.localPosition.x / tw), Mathf.FloorToInt(transform.localPosition.y / tw), (int)tp.x / tw, Mathf.FloorToInt(tp.y / tw));
 	
 	// retrieve the shortest path
 	if (node != null)
