@@ -261,13 +261,13 @@ public class GPlayer : GClient
 	                        m_touchPosition = InputHelper.TouchPos;
 	                        m_touchWorldPosition = runs.m_mainCamera.ScreenToWorldPoint( m_touchPosition );
 	                        findDirection( m_touchWorldPosition );
-	                        if (state != 4)  setAction(ConvertAnimName("move"));
+	                        if (state != State4)  setAction(ConvertAnimName("move"));
 	                    }
 	                }
 
 	                // Samples for swipe detection are collected only during the first 0.8 seconds
 	                // after touch-down and not while the tornado state runs.
-	                if( touchmoves.Count > 0 && state != 4 && ( Time.realtimeSinceStartup - m_touchbeginTime ) < 0.8f )
+	                if( touchmoves.Count > 0 && state != State4 && ( Time.realtimeSinceStartup - m_touchbeginTime ) < 0.8f )
 	                    touchmoves.Add( InputHelper.TouchPos );
 	            }else if( m_touchbeginTime > 0f && !InputHelper.IsPress ){
 	                // A release counts as a circular swipe only with more than 10 samples gathered
@@ -310,7 +310,7 @@ public class GPlayer : GClient
 	}
 	// 플레이어가 돌리는 정도이동하는 경우 true
 	private bool checkTouchIsRotation(){
-		if( state > 2 )
+		if( state > EState.ATK )
 			return false;
 		
 		if( touchmoves.Count < 10 )
@@ -398,7 +398,7 @@ public class GPlayer : GClient
             return;
         
         // States 5 and above (clone summon, spin, hurt) ignore new touches.
-        if( state >= 5 )
+        if( state >= State5 )
             return;
         
         m_touchPosition = InputHelper.TouchPos;
@@ -408,7 +408,7 @@ public class GPlayer : GClient
         touchmoves.Clear();
         touchmoves.Add(m_touchPosition);
         
-        if( state < 3 ){
+        if( state < State3 ){
             RaycastHit hit;
             Ray ray = runs.m_mainCamera.ScreenPointToRay(InputHelper.TouchPos);
             GameObject[] gObj = GameObject.FindGameObjectsWithTag("Mob");
@@ -428,7 +428,7 @@ public class GPlayer : GClient
                 }
             }
             
-            if( selected != null && state != 4 ){
+            if( selected != null && state != State4 ){
                 // Re-picking the same enemy does not restart the idle action, so an ongoing attack
                 // cycle is not reset.
                 if( targets != selected ){
@@ -438,12 +438,12 @@ public class GPlayer : GClient
             }else{
                 targets = null;
                 findDirection( runs.m_mainCamera.ScreenToWorldPoint(InputHelper.TouchPos) );
-                if( state != 4 )
+                if( state != State4 )
 				    setAction(ConvertAnimName("move"));
 
 				moveEnable = true;
             }
-        }else if( state == 4 ){
+        }else if( state == State4 ){
             findDirection(runs.m_mainCamera.ScreenToWorldPoint(InputHelper.TouchPos));
             moveEnable = true;
         }
@@ -566,7 +566,7 @@ public class GPlayer : GClient
 			{
                 pos = target_cp;
                 findEnemyInArea();
-				if( state != 2 /*전투*/)
+				if( state != State2 /*전투*/)
 				{
 					// 대상자에 가장 근접한 위치에 도착
 					if( listPath.Count < 1 ){
@@ -727,7 +727,7 @@ public class GPlayer : GClient
 		
 		// 드레그
 		if( this.moveEnable ) {
-            if ( targets == null || state == 4 )
+            if ( targets == null || state == State4 )
             {
                 Vector2 dist = new Vector2(myPos.x - m_touchWorldPosition.x, myPos.y - m_touchWorldPosition.y);
                 // Stops within 20 units of the touch point to avoid jitter around it.
@@ -751,11 +751,11 @@ public class GPlayer : GClient
                         return ;
 				
                     // During the tornado the hero moves only until its EndSkill event arrives.
-                    bool _t_s = ( state == 4 && m_isEndSkill );
-                    if( state <= 4 && !_t_s ){
+                    bool _t_s = ( state == State4 && m_isEndSkill );
+                    if( state <= State4 && !_t_s ){
                         int back_d = direction;
                         findDirection(m_touchWorldPosition);
-                        if( back_d != direction && state != 4 ){ setAction(ConvertAnimName("move")); }
+                        if( back_d != direction && state != State4 ){ setAction(ConvertAnimName("move")); }
                         transform.localPosition = myPos;
                     }
                 }
@@ -763,7 +763,7 @@ public class GPlayer : GClient
                 {
                     m_timerTouch = 0;
                     moveEnable = false;
-                    if( state != 4 )
+                    if( state != State4 )
 					    setAction(ConvertAnimName("idle"));
 				}
 			}
@@ -793,7 +793,7 @@ public class GPlayer : GClient
 			targets = null;
 			// Clones stay committed once attacking (state 4); the hero drops back from states
 			// below 2.
-			int _o = ( clone == true ) ? 4 : 2;
+			int _o = ( clone == true ) ? State4 : EState.ATK;
 			if( state < _o ){
 				state = 0;
 				setAction(ConvertAnimName("idle"));			
