@@ -273,8 +273,7 @@ public class GPlayer : GClient
 	                // A release counts as a circular swipe only with more than 10 samples gathered
 	                // within 0.6 seconds; a detected spin cancels the move.
 	                if( touchmoves.Count > 10 && Time.realtimeSinceStartup - m_touchbeginTime <= 0.6f ){
-	                    bool r = checkTouchIsRotation();
-	                    if( r == true ){
+	                    if( checkTouchIsRotation() == true ){
 	                        m_timerTouch = 0;
 	                        moveEnable = false;
 	                    }
@@ -303,8 +302,7 @@ public class GPlayer : GClient
 		if( idx < touchmoves.Count ){
 			Vector3 v = runs.m_mainCamera.ScreenToWorldPoint( touchmoves[idx] );
 			float a = GMath.Instance.GetAngleCGPoints( v - transform.localPosition, m_touchPositionDirection );
-			int ax = GMath.Instance.ToDegree( a );
-			return (float)ax;
+			return GMath.Instance.ToDegree( a );
 		}
 		return 0f;
 	}
@@ -793,8 +791,7 @@ public class GPlayer : GClient
 			targets = null;
 			// Clones stay committed once attacking (state 4); the hero drops back from states
 			// below 2.
-			int _o = ( clone == true ) ? State4 : EState.ATK;
-			if( state < _o ){
+			if( state < (( clone == true ) ? State4 : EState.ATK) ){
 				state = 0;
 				setAction(ConvertAnimName("idle"));			
 			}
