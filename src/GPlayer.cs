@@ -749,8 +749,8 @@ public class GPlayer : GClient
                         return ;
 				
                     // During the tornado the hero moves only until its EndSkill event arrives.
-                    bool _t_s = ( state == State4 && m_isEndSkill );
-                    if( state <= State4 && !_t_s ){
+                    bool tornadoEnded = ( state == State4 && m_isEndSkill );
+                    if( state <= State4 && !tornadoEnded ){
                         int back_d = direction;
                         findDirection(m_touchWorldPosition);
                         if( back_d != direction && state != State4 ){ setAction(ConvertAnimName("move")); }
@@ -1226,20 +1226,20 @@ public class GPlayer : GClient
 			runs.play_wave("pong");
 
 			GameObject[] objs = GameObject.FindGameObjectsWithTag("Army");
-			foreach (GameObject ts in objs) {
-				GObject tsss = ts.GetComponent<GObject>();
+			foreach (GameObject g in objs) {
+				GObject unit = g.GetComponent<GObject>();
 				// Clones carry idnr 5 to 9; they die with the hero.
-				if (tsss.idnr >= 5 && tsss.idnr < 10)
+				if (unit.idnr >= 5 && unit.idnr < 10)
 				{
-					tsss.life = -1;
+					unit.life = -1;
 				}
 			}
 
 			GameObject obj = GameObject.Instantiate(Resources.Load("Prefabs/HeroGrave")) as GameObject;
-			GHeroGrave hero = obj.GetComponent<GHeroGrave>();
-			hero.transform.localPosition = transform.localPosition;
+			GHeroGrave grave = obj.GetComponent<GHeroGrave>();
+			grave.transform.localPosition = transform.localPosition;
 			// The grave handles the revival countdown and calls back into this player.
-			hero.initialize(this, r);
+			grave.initialize(this, r);
 			return 1;
 		}
 
