@@ -261,20 +261,19 @@ public class GPlayer : GClient
 	                        m_touchPosition = InputHelper.TouchPos;
 	                        m_touchWorldPosition = runs.m_mainCamera.ScreenToWorldPoint( m_touchPosition );
 	                        findDirection( m_touchWorldPosition );
-	                        if (state != 4)  setAction(ConvertAnimName("move"));
+	                        if (state != State4)  setAction(ConvertAnimName("move"));
 	                    }
 	                }
 
 	                // Samples for swipe detection are collected only during the first 0.8 seconds
 	                // after touch-down and not while the tornado state runs.
-	                if( touchmoves.Count > 0 && state != 4 && ( Time.realtimeSinceStartup - m_touchbeginTime ) < 0.8f )
+	                if( touchmoves.Count > 0 && state != State4 && ( Time.realtimeSinceStartup - m_touchbeginTime ) < 0.8f )
 	                    touchmoves.Add( InputHelper.TouchPos );
 	            }else if( m_touchbeginTime > 0f && !InputHelper.IsPress ){
 	                // A release counts as a circular swipe only with more than 10 samples gathered
 	                // within 0.6 seconds; a detected spin cancels the move.
 	                if( touchmoves.Count > 10 && Time.realtimeSinceStartup - m_touchbeginTime <= 0.6f ){
-	                    bool r = checkTouchIsRotation();
-	                    if( r == true ){
+	                    if( checkTouchIsRotation() == true ){
 	                        m_timerTouch = 0;
 	                        moveEnable = false;
 	                    }
@@ -303,14 +302,13 @@ public class GPlayer : GClient
 		if( idx < touchmoves.Count ){
 			Vector3 v = runs.m_mainCamera.ScreenToWorldPoint( touchmoves[idx] );
 			float a = GMath.Instance.GetAngleCGPoints( v - transform.localPosition, m_touchPositionDirection );
-			int ax = GMath.Instance.ToDegree( a );
-			return (float)ax;
+			return GMath.Instance.ToDegree( a );
 		}
-		return (float)0;
+		return 0f;
 	}
 	// 플레이어가 돌리는 정도이동하는 경우 true
 	private bool checkTouchIsRotation(){
-		if( state > 2 )
+		if( state > EState.ATK )
 			return false;
 		
 		if( touchmoves.Count < 10 )
@@ -398,7 +396,7 @@ public class GPlayer : GClient
             return;
         
         // States 5 and above (clone summon, spin, hurt) ignore new touches.
-        if( state >= 5 )
+        if( state >= State5 )
             return;
         
         m_touchPosition = InputHelper.TouchPos;
@@ -408,7 +406,7 @@ public class GPlayer : GClient
         touchmoves.Clear();
         touchmoves.Add(m_touchPosition);
         
-        if( state < 3 ){
+        if( state < State3 ){
             RaycastHit hit;
             Ray ray = runs.m_mainCamera.ScreenPointToRay(InputHelper.TouchPos);
             GameObject[] gObj = GameObject.FindGameObjectsWithTag("Mob");
@@ -428,7 +426,7 @@ public class GPlayer : GClient
                 }
             }
             
-            if( selected != null && state != 4 ){
+            if( selected != null && state != State4 ){
                 // Re-picking the same enemy does not restart the idle action, so an ongoing attack
                 // cycle is not reset.
                 if( targets != selected ){
@@ -438,12 +436,12 @@ public class GPlayer : GClient
             }else{
                 targets = null;
                 findDirection( runs.m_mainCamera.ScreenToWorldPoint(InputHelper.TouchPos) );
-                if( state != 4 )
+                if( state != State4 )
 				    setAction(ConvertAnimName("move"));
 
 				moveEnable = true;
             }
-        }else if( state == 4 ){
+        }else if( state == State4 ){
             findDirection(runs.m_mainCamera.ScreenToWorldPoint(InputHelper.TouchPos));
             moveEnable = true;
         }
@@ -566,7 +564,7 @@ public class GPlayer : GClient
 			{
                 pos = target_cp;
                 findEnemyInArea();
-				if( state != 2 /*전투*/)
+				if( state != State2 /*전투*/)
 				{
 					// 대상자에 가장 근접한 위치에 도착
 					if( listPath.Count < 1 ){
@@ -669,7 +667,7 @@ public class GPlayer : GClient
 				// Clone damage is the hero's base attack scaled by the clone percent, split across
 				// four hits. Example: att 100, clone att 40 gives 40, so 10 per hit.
 				int atti = Mathf.RoundToInt( _BaseInfo[ GameDefine.Define._Hero0GradeLv ].att * (_Bunsin[ GameDefine.Define._Hero0BunsinLv ].att * 0.01f ));
-				atkp = (float)(atti / 4f);
+				atkp = atti / 4f;
                 if ( runs.potentialpower != 0f ){
 					atkp = atkp * runs.potentialpower;
 				}
@@ -727,7 +725,7 @@ public class GPlayer : GClient
 		
 		// 드레그
 		if( this.moveEnable ) {
-            if ( targets == null || state == 4 )
+            if ( targets == null || state == State4 )
             {
                 Vector2 dist = new Vector2(myPos.x - m_touchWorldPosition.x, myPos.y - m_touchWorldPosition.y);
                 // Stops within 20 units of the touch point to avoid jitter around it.
@@ -743,19 +741,19 @@ public class GPlayer : GClient
                     if( myPos.y > -250f ) myPos.y = -250f;
                     if( myPos.y < -1423f ) myPos.y = -1423f;
 			
-                    int bx = (int)( myPos.x / (float)GStage.Instance.GetTileWidth() );
-                    int by = Mathf.FloorToInt( myPos.y / (float)GStage.Instance.GetTileWidth() );
+                    int bx = (int)( myPos.x / GStage.Instance.GetTileWidth() );
+                    int by = Mathf.FloorToInt( myPos.y / GStage.Instance.GetTileWidth() );
                     // Map value 1 blocks the step; the hero stays put with no other change this
                     // frame.
                     if( GStage.Instance.GetMapValue(bx,by) == 1 )
                         return ;
 				
                     // During the tornado the hero moves only until its EndSkill event arrives.
-                    bool _t_s = ( state == 4 && m_isEndSkill );
-                    if( state <= 4 && !_t_s ){
+                    bool tornadoEnded = ( state == State4 && m_isEndSkill );
+                    if( state <= State4 && !tornadoEnded ){
                         int back_d = direction;
                         findDirection(m_touchWorldPosition);
-                        if( back_d != direction && state != 4 ){ setAction(ConvertAnimName("move")); }
+                        if( back_d != direction && state != State4 ){ setAction(ConvertAnimName("move")); }
                         transform.localPosition = myPos;
                     }
                 }
@@ -763,7 +761,7 @@ public class GPlayer : GClient
                 {
                     m_timerTouch = 0;
                     moveEnable = false;
-                    if( state != 4 )
+                    if( state != State4 )
 					    setAction(ConvertAnimName("idle"));
 				}
 			}
@@ -793,8 +791,7 @@ public class GPlayer : GClient
 			targets = null;
 			// Clones stay committed once attacking (state 4); the hero drops back from states
 			// below 2.
-			int _o = ( clone == true ) ? 4 : 2;
-			if( state < _o ){
+			if( state < (( clone == true ) ? State4 : EState.ATK) ){
 				state = 0;
 				setAction(ConvertAnimName("idle"));			
 			}
@@ -889,13 +886,13 @@ public class GPlayer : GClient
 		// 이동
 		case 1:
 				if( targets != null ){ //타겟대상이 있다.
-					float rg = GMath.Instance.GetLength(pos, ((GEnemy)targets).transform.localPosition);
+					float rg = GMath.Instance.GetLength(pos, targets.transform.localPosition);
 
 					if( (int)rg <= (int)rangeNorm + 8 ){
 						m_timerTouch = 0;
                         moveEnable = false;
 						state = 2;
-						base.findDirection( ((GEnemy)targets).transform.localPosition );
+						base.findDirection( targets.transform.localPosition );
 						setAction(ConvertAnimName("attack"));
 					}else{
 						float speed = this.speed + _MoveSpeed[ GameDefine.Define._Hero0MoveSpeedLv ].att;
@@ -916,7 +913,7 @@ public class GPlayer : GClient
 								break;
 							}
 							Vector2 lp = listPath[listPath.Count-1];
-							float ss = GMath.Instance.GetLength(((GEnemy)targets).transform.localPosition, lp);
+							float ss = GMath.Instance.GetLength(targets.transform.localPosition, lp);
 							int _tw = GStage.Instance.GetTileWidth();
 							// A path ending two tiles or more from the target is dropped; between
 							// one tile plus 10 and two tiles the hero heads straight for the
@@ -927,7 +924,7 @@ public class GPlayer : GClient
 							}
 
 							if( ss > _tw + 10){
-								target_cp = ((GEnemy)targets).transform.localPosition;
+								target_cp = targets.transform.localPosition;
 								listPath.Clear();
 							}else{
 								target_cp = listPath[0];
@@ -1229,20 +1226,20 @@ public class GPlayer : GClient
 			runs.play_wave("pong");
 
 			GameObject[] objs = GameObject.FindGameObjectsWithTag("Army");
-			foreach (GameObject ts in objs) {
-				GObject tsss = ts.GetComponent<GObject>();
+			foreach (GameObject g in objs) {
+				GObject unit = g.GetComponent<GObject>();
 				// Clones carry idnr 5 to 9; they die with the hero.
-				if (tsss.idnr >= 5 && tsss.idnr < 10)
+				if (unit.idnr >= 5 && unit.idnr < 10)
 				{
-					tsss.life = -1;
+					unit.life = -1;
 				}
 			}
 
 			GameObject obj = GameObject.Instantiate(Resources.Load("Prefabs/HeroGrave")) as GameObject;
-			GHeroGrave hero = obj.GetComponent<GHeroGrave>();
-			hero.transform.localPosition = transform.localPosition;
+			GHeroGrave grave = obj.GetComponent<GHeroGrave>();
+			grave.transform.localPosition = transform.localPosition;
 			// The grave handles the revival countdown and calls back into this player.
-			hero.initialize(this, r);
+			grave.initialize(this, r);
 			return 1;
 		}
 
