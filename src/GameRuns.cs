@@ -960,7 +960,7 @@ public class GameRuns : GameBasic
 		for( int i=0; i<objs.Length; i++)
 		{
 			GEnemy mob = objs[i].GetComponent<GEnemy>();
-			mob.setDamagePoint ((GClient)player);
+			mob.setDamagePoint (player);
 		}
 
 		// The wait is preset close to or at the threshold used in frameRunning. Once the field
@@ -1009,8 +1009,8 @@ public class GameRuns : GameBasic
 			// reaches 1.
 			if(m_ProgressSkill[i].value >=1.0f)
 			{
-				if(((UILabel)m_strRemainSkillTime[i]).gameObject.activeSelf)
-					((UILabel)m_strRemainSkillTime[i]).gameObject.SetActive(false);
+				if(m_strRemainSkillTime[i].gameObject.activeSelf)
+					m_strRemainSkillTime[i].gameObject.SetActive(false);
 				continue;
 			}
 			
@@ -1024,14 +1024,14 @@ public class GameRuns : GameBasic
 			// Skill 0 always shows its countdown. Skills 1 and 2 show it only when their lock is
 			// hidden.
 			bool isvalue = (i==0 || (i>0 && !m_LockSkill[i].activeSelf));
-			if( !((UILabel)m_strRemainSkillTime[i]).gameObject.activeSelf && isvalue)
-				((UILabel)m_strRemainSkillTime[i]).gameObject.SetActive(true);
+			if( !m_strRemainSkillTime[i].gameObject.activeSelf && isvalue)
+				m_strRemainSkillTime[i].gameObject.SetActive(true);
 			
-			if(((UILabel)m_strRemainSkillTime[i]).gameObject.activeSelf)
+			if(m_strRemainSkillTime[i].gameObject.activeSelf)
 			{
 				// The remaining seconds are truncated, so 7.8 seconds shows as 7.
-				float fs =(float)player.getCoolmaxs(i) - (float)player.getCoolTime( i);
-				int cooltime = (int)(double)fs;
+				float fs =player.getCoolmaxs(i) - player.getCoolTime( i);
+				int cooltime = (int)fs;
 				m_strRemainSkillTime[i].text = cooltime.ToString();
 			}			
 		}
