@@ -505,7 +505,7 @@ public class GameRuns : GameBasic
 		// Mob kinds 0 to 38 are expanded into the spawn pool, with each kind added once per regen
 		// count. This means that kind 5 with a count of 3 appears three times, which makes it
 		// three times as likely to be drawn.
-		for( int i=0; i<39; i++ )
+		for( int i=0; i<GameDefine.Define.MAX_MOBS; i++ )
 		{
 			if( m_stagemob.regenidnr[i] > 0 )
 			{
@@ -587,7 +587,7 @@ public class GameRuns : GameBasic
 		GMeteo meteo = bsmagic.GetComponent<GMeteo>();
 		// The meteor lands on the hero selected by actid, where 0 to 3 are player, guarder,
 		// jupalgae and saojung, and it carries the attacker's attack power.
-		meteo.create_meteo( string.Empty, 40000, (int)clients[actid].transform.localPosition.x,
+		meteo.create_meteo( string.Empty, GClient.IDNR_METEO, (int)clients[actid].transform.localPosition.x,
 															 (int)clients[actid].transform.localPosition.y,
 															 clients[actid],
 															 (int)atker.atkp);
@@ -645,7 +645,7 @@ public class GameRuns : GameBasic
 			{
 				Vector3 pos = acttor.GetEnemyTarget().transform.localPosition;
 				pos.y -=BOSSTIME_SOLDIER_TIME;
-				addAnimateEffect(atkef, 150000, pos, "hitef");
+				addAnimateEffect(atkef, GObject.EF_ANIMATE, pos, "hitef");
 			}
 		}
 		// Random.Range with an int maximum excludes the maximum, so the index is 0 to 6 and covers
@@ -687,7 +687,7 @@ public class GameRuns : GameBasic
 					if(acttor.idnr ==saojung.idnr) atkef ="Hero03AtkEffect";
 					Vector3 pos = mob.transform.localPosition;
 					pos.y -=BOSSTIME_SOLDIER_TIME;
-					addAnimateEffect(atkef, 150000, pos, "hitef");
+					addAnimateEffect(atkef, GObject.EF_ANIMATE, pos, "hitef");
 				}
 			}
 			ok=true;
@@ -728,7 +728,7 @@ public class GameRuns : GameBasic
 					if(acttor.idnr ==saojung.idnr) atkef ="Hero03AtkEffect";
 					Vector3 pos = mob.transform.localPosition;
 					pos.y -=BOSSTIME_SOLDIER_TIME;
-					addAnimateEffect(atkef, 150000, pos, "hitef");
+					addAnimateEffect(atkef, GObject.EF_ANIMATE, pos, "hitef");
 				}
 			}
 		}
