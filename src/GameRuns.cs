@@ -644,7 +644,7 @@ public class GameRuns : GameBasic
 			if(isEft) 
 			{
 				Vector3 pos = acttor.GetEnemyTarget().transform.localPosition;
-				pos.y -=BOSSTIME_SOLDIER_TIME;
+				pos.y -=10;
 				addAnimateEffect(atkef, GObject.EF_ANIMATE, pos, "hitef");
 			}
 		}
@@ -686,7 +686,7 @@ public class GameRuns : GameBasic
 					atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
 					if(acttor.idnr ==saojung.idnr) atkef ="Hero03AtkEffect";
 					Vector3 pos = mob.transform.localPosition;
-					pos.y -=BOSSTIME_SOLDIER_TIME;
+					pos.y -=10;
 					addAnimateEffect(atkef, GObject.EF_ANIMATE, pos, "hitef");
 				}
 			}
@@ -727,7 +727,7 @@ public class GameRuns : GameBasic
 					atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
 					if(acttor.idnr ==saojung.idnr) atkef ="Hero03AtkEffect";
 					Vector3 pos = mob.transform.localPosition;
-					pos.y -=BOSSTIME_SOLDIER_TIME;
+					pos.y -=10;
 					addAnimateEffect(atkef, GObject.EF_ANIMATE, pos, "hitef");
 				}
 			}
