@@ -46,8 +46,7 @@ public class GMeteo : GObject {
     if (evt.tag == "Sound1") {
       // The meteor's damage is 2.5 times its attack, rounded, for example 10 × 2.5 = 25. It is
       // applied when the "Sound1" event fires.
-      int point = Mathf.RoundToInt(m_atkpoint * 2.5f);
-      target.setDamagePointWithPoint(point);
+      target.setDamagePointWithPoint(Mathf.RoundToInt(m_atkpoint * 2.5f));
       GameRuns.GetRuns().RunCameraShake(1);
     }
     else if (evt.tag == "EndAnimation") {

@@ -267,8 +267,7 @@ public class GameRuns : GameBasic
 			coins += gold;
 		else
 			coins += gold*2;
-		int cc = GameDefine.Define._coin+coins;
-		m_strTotalGold.text = cc.ToString();
+		m_strTotalGold.text = (GameDefine.Define._coin+coins).ToString();
 			
 		GetRuns().play_wave("cointake");
 	}
@@ -1151,8 +1150,7 @@ public class GameRuns : GameBasic
 	
 	int getMobsCount()
 	{
-		GameObject[] objs = GameObject.FindGameObjectsWithTag("Mob");
-		return objs.Length;
+		return GameObject.FindGameObjectsWithTag("Mob").Length;
 	}
 	
 	public void addAnimateEffect(string path, int type, Vector3 pos, string anim)
