@@ -267,8 +267,7 @@ public class GameRuns : GameBasic
 			coins += gold;
 		else
 			coins += gold*2;
-		int cc = GameDefine.Define._coin+coins;
-		m_strTotalGold.text = cc.ToString();
+		m_strTotalGold.text = (GameDefine.Define._coin+coins).ToString();
 			
 		GetRuns().play_wave("cointake");
 	}
@@ -505,7 +504,7 @@ public class GameRuns : GameBasic
 		// Mob kinds 0 to 38 are expanded into the spawn pool, with each kind added once per regen
 		// count. This means that kind 5 with a count of 3 appears three times, which makes it
 		// three times as likely to be drawn.
-		for( int i=0; i<39; i++ )
+		for( int i=0; i<GameDefine.Define.MAX_MOBS; i++ )
 		{
 			if( m_stagemob.regenidnr[i] > 0 )
 			{
@@ -587,7 +586,7 @@ public class GameRuns : GameBasic
 		GMeteo meteo = bsmagic.GetComponent<GMeteo>();
 		// The meteor lands on the hero selected by actid, where 0 to 3 are player, guarder,
 		// jupalgae and saojung, and it carries the attacker's attack power.
-		meteo.create_meteo( string.Empty, 40000, (int)clients[actid].transform.localPosition.x,
+		meteo.create_meteo( string.Empty, GClient.IDNR_METEO, (int)clients[actid].transform.localPosition.x,
 															 (int)clients[actid].transform.localPosition.y,
 															 clients[actid],
 															 (int)atker.atkp);
@@ -644,8 +643,8 @@ public class GameRuns : GameBasic
 			if(isEft) 
 			{
 				Vector3 pos = acttor.GetEnemyTarget().transform.localPosition;
-				pos.y -=BOSSTIME_SOLDIER_TIME;
-				addAnimateEffect(atkef, 150000, pos, "hitef");
+				pos.y -=10;
+				addAnimateEffect(atkef, GObject.EF_ANIMATE, pos, "hitef");
 			}
 		}
 		// Random.Range with an int maximum excludes the maximum, so the index is 0 to 6 and covers
@@ -686,8 +685,8 @@ public class GameRuns : GameBasic
 					atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
 					if(acttor.idnr ==saojung.idnr) atkef ="Hero03AtkEffect";
 					Vector3 pos = mob.transform.localPosition;
-					pos.y -=BOSSTIME_SOLDIER_TIME;
-					addAnimateEffect(atkef, 150000, pos, "hitef");
+					pos.y -=10;
+					addAnimateEffect(atkef, GObject.EF_ANIMATE, pos, "hitef");
 				}
 			}
 			ok=true;
@@ -727,8 +726,8 @@ public class GameRuns : GameBasic
 					atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
 					if(acttor.idnr ==saojung.idnr) atkef ="Hero03AtkEffect";
 					Vector3 pos = mob.transform.localPosition;
-					pos.y -=BOSSTIME_SOLDIER_TIME;
-					addAnimateEffect(atkef, 150000, pos, "hitef");
+					pos.y -=10;
+					addAnimateEffect(atkef, GObject.EF_ANIMATE, pos, "hitef");
 				}
 			}
 		}
@@ -960,7 +959,7 @@ public class GameRuns : GameBasic
 		for( int i=0; i<objs.Length; i++)
 		{
 			GEnemy mob = objs[i].GetComponent<GEnemy>();
-			mob.setDamagePoint ((GClient)player);
+			mob.setDamagePoint (player);
 		}
 
 		// The wait is preset close to or at the threshold used in frameRunning. Once the field
@@ -1009,8 +1008,8 @@ public class GameRuns : GameBasic
 			// reaches 1.
 			if(m_ProgressSkill[i].value >=1.0f)
 			{
-				if(((UILabel)m_strRemainSkillTime[i]).gameObject.activeSelf)
-					((UILabel)m_strRemainSkillTime[i]).gameObject.SetActive(false);
+				if(m_strRemainSkillTime[i].gameObject.activeSelf)
+					m_strRemainSkillTime[i].gameObject.SetActive(false);
 				continue;
 			}
 			
@@ -1024,14 +1023,14 @@ public class GameRuns : GameBasic
 			// Skill 0 always shows its countdown. Skills 1 and 2 show it only when their lock is
 			// hidden.
 			bool isvalue = (i==0 || (i>0 && !m_LockSkill[i].activeSelf));
-			if( !((UILabel)m_strRemainSkillTime[i]).gameObject.activeSelf && isvalue)
-				((UILabel)m_strRemainSkillTime[i]).gameObject.SetActive(true);
+			if( !m_strRemainSkillTime[i].gameObject.activeSelf && isvalue)
+				m_strRemainSkillTime[i].gameObject.SetActive(true);
 			
-			if(((UILabel)m_strRemainSkillTime[i]).gameObject.activeSelf)
+			if(m_strRemainSkillTime[i].gameObject.activeSelf)
 			{
 				// The remaining seconds are truncated, so 7.8 seconds shows as 7.
-				float fs =(float)player.getCoolmaxs(i) - (float)player.getCoolTime( i);
-				int cooltime = (int)(double)fs;
+				float fs =player.getCoolmaxs(i) - player.getCoolTime( i);
+				int cooltime = (int)fs;
 				m_strRemainSkillTime[i].text = cooltime.ToString();
 			}			
 		}
@@ -1151,8 +1150,7 @@ public class GameRuns : GameBasic
 	
 	int getMobsCount()
 	{
-		GameObject[] objs = GameObject.FindGameObjectsWithTag("Mob");
-		return objs.Length;
+		return GameObject.FindGameObjectsWithTag("Mob").Length;
 	}
 	
 	public void addAnimateEffect(string path, int type, Vector3 pos, string anim)
