@@ -71,7 +71,7 @@ namespace GameDefine
             UILabel._isRuntime = true;
             UILabel.SetCurrentLabelLanguage(lang);
 
-            DontDestroyOnLoad(this as Object);
+            DontDestroyOnLoad(this);
             // Seeds Unity's random generator from the clock tick count cast to int, which keeps
             // only the low 32 bits.
             UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks;
@@ -273,13 +273,13 @@ namespace GameDefine
         string ReadStringXml(XmlNode node, string key)
         {
             XmlNode n = node.SelectSingleNode(key);
-            if (n != null) { return System.Convert.ToString((n as XmlNode).InnerText); }
+            if (n != null) { return System.Convert.ToString(n.InnerText); }
             return string.Empty;
         }
         int ReadInt32Xml(XmlNode node, string key)
         {
             XmlNode n = node.SelectSingleNode(key);
-            if (n != null) { return System.Convert.ToInt32((n as XmlNode).InnerText); }
+            if (n != null) { return System.Convert.ToInt32(n.InnerText); }
             return 0;
         }
         void WriteInt32Xml(XmlDocument xmlDoc, string key, int value, XmlElement node)
