@@ -672,8 +672,7 @@ namespace GameDefine
         public int GetIndexFromString(string str, string token)
         {
             string strValue = str.TrimStart(token.ToCharArray());
-            int nno = int.Parse(strValue);
-            return nno;
+            return int.Parse(strValue);
         }
 
         /// <summary>
@@ -850,8 +849,7 @@ namespace GameDefine
         {
             float valueRange = max - min;
             float valueTo = valueRange * per;
-            float get_value = valueTo + min;
-            return get_value;
+            return valueTo + min;
         }
 
 
