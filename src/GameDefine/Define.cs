@@ -724,12 +724,12 @@ namespace GameDefine
                 Lv = maxLv - 1;
             }
 
-            int tmp = increase;
+            int baseIncrease = increase;
             int price = baseprice;
             for (int i = 0; i < Lv - 1; i++)
             {
                 price += increase;
-                increase += tmp;
+                increase += baseIncrease;
             }
             return price;
         }
