@@ -71,7 +71,7 @@ namespace GameDefine
             UILabel._isRuntime = true;
             UILabel.SetCurrentLabelLanguage(lang);
 
-            DontDestroyOnLoad(this as Object);
+            DontDestroyOnLoad(this);
             // Seeds Unity's random generator from the clock tick count cast to int, which keeps
             // only the low 32 bits.
             UnityEngine.Random.seed = (int)System.DateTime.Now.Ticks;
@@ -273,13 +273,13 @@ namespace GameDefine
         string ReadStringXml(XmlNode node, string key)
         {
             XmlNode n = node.SelectSingleNode(key);
-            if (n != null) { return System.Convert.ToString((n as XmlNode).InnerText); }
+            if (n != null) { return System.Convert.ToString(n.InnerText); }
             return string.Empty;
         }
         int ReadInt32Xml(XmlNode node, string key)
         {
             XmlNode n = node.SelectSingleNode(key);
-            if (n != null) { return System.Convert.ToInt32((n as XmlNode).InnerText); }
+            if (n != null) { return System.Convert.ToInt32(n.InnerText); }
             return 0;
         }
         void WriteInt32Xml(XmlDocument xmlDoc, string key, int value, XmlElement node)
@@ -672,8 +672,7 @@ namespace GameDefine
         public int GetIndexFromString(string str, string token)
         {
             string strValue = str.TrimStart(token.ToCharArray());
-            int nno = int.Parse(strValue);
-            return nno;
+            return int.Parse(strValue);
         }
 
         /// <summary>
@@ -725,12 +724,12 @@ namespace GameDefine
                 Lv = maxLv - 1;
             }
 
-            int tmp = increase;
+            int baseIncrease = increase;
             int price = baseprice;
             for (int i = 0; i < Lv - 1; i++)
             {
                 price += increase;
-                increase += tmp;
+                increase += baseIncrease;
             }
             return price;
         }
@@ -850,8 +849,7 @@ namespace GameDefine
         {
             float valueRange = max - min;
             float valueTo = valueRange * per;
-            float get_value = valueTo + min;
-            return get_value;
+            return valueTo + min;
         }
 
 
