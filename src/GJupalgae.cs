@@ -153,8 +153,8 @@ public class GJupalgae : GClient
     // machine falls back on its own once it sees the null target.
     if (targets == enemy && chp > 0) {
       targets = null;
-      if (state <= 3) {
-        state = 0;
+      if (state <= State3) {
+        state = State0;
         setAction(ConvertAnimName("idle"));
       }
     }
@@ -185,14 +185,14 @@ public class GJupalgae : GClient
     }
 
     if (targets != null) {
-      state = 2;
+      state = State2;
     }
   }
 
   void initialize_position(Vector2 pos)
   {
     listPath.Clear();
-    state = 0;
+    state = State0;
     Define.Instance.setPosition(transform, pos.x, pos.y);
     setAction(ConvertAnimName("idle"));
   }
@@ -205,7 +205,7 @@ public class GJupalgae : GClient
     // Death sets life to -1, and step() returns early while life is negative. Setting it back to 0
     // here restarts the AI.
     life = 0;
-    state = 0;
+    state = State0;
     setAction("idle00");
     runs.play_wave("revival");
 
@@ -305,7 +305,7 @@ public class GJupalgae : GClient
 
     switch (state)
     {
-      case 0:
+      case State0:
         findEnemyInArea();
         if (targets != null) {
           break;
@@ -318,7 +318,7 @@ public class GJupalgae : GClient
           if (listPath.Count > 0) {
             target_cp = (Vector3)listPath[0];
             listPath.RemoveAt(0);
-            state = 1;
+            state = State1;
             vdirect = findDirection(target_cp);
 
             setAction(ConvertAnimName("move"));
@@ -332,7 +332,7 @@ public class GJupalgae : GClient
         }
         break;
 
-      case 1:
+      case State1:
         if (targets != null) {
           break;
         }
@@ -353,12 +353,12 @@ public class GJupalgae : GClient
           cur_point = target_cp;
           findEnemyInArea();
 
-          if (state == 2) {
+          if (state == State2) {
             break;
           }
           
           if (listPath.Count < 1) {
-            state = 0;
+            state = State0;
             setAction(ConvertAnimName("idle"));
             break;
           }
@@ -368,7 +368,7 @@ public class GJupalgae : GClient
           int mintile = GStage.Instance.GetTileWidth();
 		  // The path is dropped if its end is now more than one tile plus 10 units away from the
 		  // guard point. State 0 will then plan a new path.
-		  if (dest_len >= mintile + 10) { state = 0; break; }
+		  if (dest_len >= mintile + 10) { state = State0; break; }
           
           target_cp = (Vector3)listPath[0];
           listPath.RemoveAt(0);
@@ -378,7 +378,7 @@ public class GJupalgae : GClient
         break;
 
       // 공격
-      case 2:
+      case State2:
         if (targets != null) {
           listPath.Clear();
 
@@ -394,19 +394,19 @@ public class GJupalgae : GClient
             if (listPath.Count > 0) {
               target_cp = (Vector3)listPath[0];
               listPath.RemoveAt(0);
-              state = 3;
+              state = State3;
               vdirect = findDirection(target_cp);
               setAction(ConvertAnimName("move"));
             }
           }
         }
         else {
-          state = 0;
+          state = State0;
           setAction(ConvertAnimName("idle"));
         }
         break;
 
-      case 3:
+      case State3:
         if (targets != null) {
           float len = GMath.Instance.GetLength(transform.localPosition, targets.transform.localPosition);
           if ((int)len <= (rangeNorm + 8)) {
@@ -426,7 +426,7 @@ public class GJupalgae : GClient
               cur_point = target_cp;
 
               if (listPath.Count < 1) {
-                state = 2;
+                state = State2;
                 setAction(ConvertAnimName("idle"));
                 break;
               }
@@ -460,11 +460,11 @@ public class GJupalgae : GClient
         }
         else {
           setAction(ConvertAnimName("idle"));
-          state = 0;
+          state = State0;
         }
         break;
 
-      case 4:
+      case State4:
         // A value of 2 comes from the StartLastAttack event and sets cdmgp to -1 for this hit.
         // cdmgp is always put back to 0 afterwards.
         if (m_isStartAttack > 0) {
@@ -506,18 +506,18 @@ public class GJupalgae : GClient
           m_isEndAttack = false;
           setAction(ConvertAnimName("idle"));
           if (targets == null) {
-            state = 0;
+            state = State0;
           }
           else {
-            state = 2;
+            state = State2;
           }
         }
 
         break;
 
-      case 5:
+      case State5:
         if (m_isEndDamage == true) {
-          state = 0;
+          state = State0;
         }
         break;
 
@@ -565,7 +565,7 @@ public class GJupalgae : GClient
       setAction(ConvertAnimName("attack"));
     }
 
-    state = 4;
+    state = State4;
   }
 
   public override int setDamagePoint(GClient atk)

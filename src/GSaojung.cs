@@ -146,7 +146,7 @@ public class GSaojung : GClient
 		if (targets == enemy && chp > 0) {
 			targets = null;
 			if (state <= State3) {
-				state = 0;
+				state = State0;
 				setAction(ConvertAnimName("idle"));
 			}
 		}
@@ -173,7 +173,7 @@ public class GSaojung : GClient
 		}
 		
 		if (targets != null)
-			state = 2;
+			state = State2;
 	}
 
 	private void initialize_position(Vector2 pos){
@@ -193,7 +193,7 @@ public class GSaojung : GClient
 		
 		life = 0;
 
-		state = 0;
+		state = State0;
 		setAction(ConvertAnimName("idle"));
 
 		runs.play_wave("revival");
