@@ -316,7 +316,7 @@ public class GJupalgae : GClient
         if (GMath.Instance.GetLength(runs.guarder.backupR, transform.localPosition) > 5) {
           findPath(runs.guarder.backupR);
           if (listPath.Count > 0) {
-            target_cp = (Vector3)listPath[0];
+            target_cp = listPath[0];
             listPath.RemoveAt(0);
             state = State1;
             vdirect = findDirection(target_cp);
@@ -370,7 +370,7 @@ public class GJupalgae : GClient
 		  // guard point. State 0 will then plan a new path.
 		  if (dest_len >= mintile + 10) { state = State0; break; }
           
-          target_cp = (Vector3)listPath[0];
+          target_cp = listPath[0];
           listPath.RemoveAt(0);
           vdirect = findDirection(target_cp);
           setAction(ConvertAnimName("move"));
@@ -392,7 +392,7 @@ public class GJupalgae : GClient
           else {
             findPath(targets.transform.localPosition);
             if (listPath.Count > 0) {
-              target_cp = (Vector3)listPath[0];
+              target_cp = listPath[0];
               listPath.RemoveAt(0);
               state = State3;
               vdirect = findDirection(target_cp);
@@ -445,7 +445,7 @@ public class GJupalgae : GClient
                 listPath.Clear();
               }
               else {
-                target_cp = (Vector3)listPath[0];
+                target_cp = listPath[0];
                 listPath.RemoveAt(0);
               }
 

@@ -285,11 +285,11 @@ public class GSaojung : GClient
 				if (GMath.Instance.GetLength(runs.guarder.backupL, lp) > 5) {
 					findPath(runs.guarder.backupL);
 					if (listPath.Count > 0) {
-						target_cp = (Vector3)listPath[0];
+						target_cp = listPath[0];
 						listPath.RemoveAt(0);
 						state = State1;
 
-						vdirect = (Vector3)(base.findDirection(target_cp));
+						vdirect = base.findDirection(target_cp);
 						setAction(ConvertAnimName("move"));
 					}
 					
@@ -329,7 +329,7 @@ public class GSaojung : GClient
 						break;
 					}
 
-					Vector2	v = (Vector2)listPath[listPath.Count - 1];
+					Vector2	v = listPath[listPath.Count - 1];
 					
 					float lt = GMath.Instance.GetLength(runs.guarder.backupL, v);
 					
@@ -343,9 +343,9 @@ public class GSaojung : GClient
 					}
 
 
-					target_cp = (Vector3)listPath[0];
+					target_cp = listPath[0];
 					listPath.RemoveAt(0);
-					vdirect = (Vector3)(base.findDirection(target_cp));
+					vdirect = base.findDirection(target_cp);
 					setAction(ConvertAnimName("move"));
 				}
 			}
@@ -368,11 +368,11 @@ public class GSaojung : GClient
 				}else {
 					findPath(targets.transform.localPosition);
 					if (listPath.Count > 0) {
-						target_cp = (Vector3)listPath[0];
+						target_cp = listPath[0];
 						listPath.RemoveAt(0);
 						state = State3;
 						
-						vdirect = (Vector3)(base.findDirection(target_cp));
+						vdirect = base.findDirection(target_cp);
 						setAction(ConvertAnimName("move"));
 					}
 				}
@@ -409,7 +409,7 @@ public class GSaojung : GClient
 							break;
 						}
 						
-						Vector2	v = (Vector2)listPath[listPath.Count - 1];
+						Vector2	v = listPath[listPath.Count - 1];
 						float lt = GMath.Instance.GetLength(targets.transform.localPosition, v);
 						int	tw = GStage.Instance.GetTileWidth();
 						// The path is re-planned based on how far the enemy has moved from the
@@ -422,10 +422,10 @@ public class GSaojung : GClient
 							target_cp = targets.transform.localPosition;
 							listPath.Clear();
 						}else {
-							target_cp = (Vector3)listPath[0];
+							target_cp = listPath[0];
 							listPath.RemoveAt(0);
 						}
-						vdirect = (Vector3)(base.findDirection(target_cp));
+						vdirect = base.findDirection(target_cp);
 						setAction(ConvertAnimName("move"));
 					}
 				}
