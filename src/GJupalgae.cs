@@ -433,14 +433,14 @@ public class GJupalgae : GClient
 
               Vector2 last_vp = listPath[listPath.Count - 1];
               float last_len = GMath.Instance.GetLength(targets.transform.localPosition, last_vp);
-              int val = GStage.Instance.GetTileWidth();
+              int mintile = GStage.Instance.GetTileWidth();
               // If the target has moved two or more tiles from the path's end, a new path is
               // found. If it is only a little further than one tile, the hero heads straight for
               // the target.
-              if (last_len >= (val * 2)) {
+              if (last_len >= (mintile * 2)) {
                 findPath(targets.transform.localPosition);
               }
-              else if (last_len > (val + 10)) { // 적 몹 직통
+              else if (last_len > (mintile + 10)) { // 적 몹 직통
                 target_cp = targets.transform.localPosition;
                 listPath.Clear();
               }
@@ -545,16 +545,16 @@ public class GJupalgae : GClient
       nSkillNo = 2;
     }
 
-    int ivation = Random.Range(0, 100);
+    int rand = Random.Range(0, 100);
     if (nSkillNo == 1) {
-      if (ivation < _SkillInvoke[Define._Hero2SkillInvokeLv].att) {
+      if (rand < _SkillInvoke[Define._Hero2SkillInvokeLv].att) {
         cooltime[0] = 0;
         setAction(ConvertAnimName("skill00_"));
       }
       else { setAction(ConvertAnimName("attack")); }
     }
     else if (nSkillNo == 2) {
-      if (ivation < _SkillInvoke[Define._Hero2SkillInvokeLv].hp) {
+      if (rand < _SkillInvoke[Define._Hero2SkillInvokeLv].hp) {
         cooltime[1] = 0;
         // This action name is passed as it is, without going through ConvertAnimName.
         setAction("skill01");
@@ -606,9 +606,9 @@ public class GJupalgae : GClient
       GObject.SetObjectZPosition(this.gameObject);
 
       GameObject ggo = Instantiate(Resources.Load("Prefabs/HeroGrave")) as GameObject;
-      GHeroGrave gMotionE = ggo.GetComponent<GHeroGrave>();
-      gMotionE.transform.localPosition = transform.localPosition;
-      gMotionE.initialize(this, revivalTime);
+      GHeroGrave grave = ggo.GetComponent<GHeroGrave>();
+      grave.transform.localPosition = transform.localPosition;
+      grave.initialize(this, revivalTime);
 
       return 1;
     }
