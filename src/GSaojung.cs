@@ -165,10 +165,10 @@ public class GSaojung : GClient
 		GameObject[] objs = GameObject.FindGameObjectsWithTag("Mob");
 		foreach (GameObject obj in objs) {
 			GEnemy	e = obj.GetComponent<GEnemy>();
-			float dt = GMath.Instance.GetLength(transform.localPosition, e.transform.localPosition);
-			if (dt < 280 && dt < min){
+			float len = GMath.Instance.GetLength(transform.localPosition, e.transform.localPosition);
+			if (len < 280 && len < min){
 				targets = e;
-				min = dt;
+				min = len;
 			}
 		}
 		
@@ -232,10 +232,10 @@ public class GSaojung : GClient
 
 		// The bar is refreshed only when whole-number HP changes. Fractional regeneration would
 		// otherwise write the slider every frame.
-		int temp = (int)chp;
+		int oldhp = (int)chp;
 		if (life >= 0)
 			AutoRecoveryHP(Time.deltaTime, 0.5f);
-		if (temp != (int)chp)
+		if (oldhp != (int)chp)
 			m_hpGage.value = chp / mhp;
 	}
 
@@ -531,22 +531,22 @@ public class GSaojung : GClient
 
 	private void SetAttackAction()
 	{	
-		int ret = 0;
+		int nSkillNo = 0;
 
 		// When both skills are ready, each is chosen at 50%. Otherwise whichever is ready is used,
 		// and skill01 wins if both checks pass.
 		if (cooltime[0] > 0 && cooltime[0] >= coolmaxs[0] && cooltime[1] > 0 && cooltime[1] >= coolmaxs[1]) {
-			ret = Random.Range(0, 100) < 50? 1: 2;	// 1:skill00, 2:skill01
+			nSkillNo = Random.Range(0, 100) < 50? 1: 2;	// 1:skill00, 2:skill01
 		}else {
 			if (cooltime[0] > 0 && cooltime[0] >= coolmaxs[0])
-				ret = 1;
+				nSkillNo = 1;
 			
 			if (cooltime[1] > 0 && cooltime[1] >= coolmaxs[1])
-				ret = 2;
+				nSkillNo = 2;
 		}
 
 		int rand = Random.Range(0, 100);
-		if (ret == 1) {
+		if (nSkillNo == 1) {
 			// A skill that is ready still fires only when it passes its invoke roll. On a failed
 			// roll the hero does a normal attack and the cooldown stays full.
 			if (rand < _SkillInvoke[GameDefine.Define._Hero3SkillInvokeLv].att) {
@@ -555,7 +555,7 @@ public class GSaojung : GClient
 			}else {
 				setAction(ConvertAnimName("attack"));
 			}
-		}else if (ret == 2) {
+		}else if (nSkillNo == 2) {
 			if (rand < _SkillInvoke[GameDefine.Define._Hero3SkillInvokeLv].hp) {
 				cooltime[1] = 0;
 				setAction("skill01");
@@ -597,7 +597,7 @@ public class GSaojung : GClient
 			// guarder's revival time and, given this hero, revives it later through revival_step.
 			life = -1;
 
-			float r = runs.guarder.getRevivalTime();
+			float revivalTime = runs.guarder.getRevivalTime();
 			runs.play_wave("pong");
 			transform.localPosition = new Vector3(_StartPosition.x, _StartPosition.y, 0);
 			SetObjectZPosition(gameObject);
@@ -605,7 +605,7 @@ public class GSaojung : GClient
 			GameObject gol = (GameObject)Instantiate(Resources.Load("Prefabs/HeroGrave"));
 			GHeroGrave	hg = gol.GetComponent<GHeroGrave>();
 			hg.transform.localPosition = transform.localPosition;
-			hg.initialize(this, r);
+			hg.initialize(this, revivalTime);
 			return 1;
 		}else {
 			if (m_damageTimer == 0)
