@@ -360,7 +360,7 @@ public class GEnemy : GClient
 		vdirect.x = 0;
 		vdirect.y = 0;	
 
-		Vector2 v =(Vector2) enemy.getWPosition();
+		Vector2 v = enemy.getWPosition();
 		int tileSize = GStage.Instance.GetTileWidth();
 		Vector2 dist = new Vector2(v.x-iv.x,v.y-iv.y);
 		// When the target is within one tile, the path is left empty and the caller has to cope
@@ -378,7 +378,7 @@ public class GEnemy : GClient
 			while(m!=null){
 				// Tile rows run downward, so m.y is negated. The node chain runs from the goal
 				// back to the start; inserting at the front puts it in walking order.
-				Vector2 vv = new Vector2((float)(m.x*tileSize+tileSize/2),(float)(-m.y*tileSize+tileSize/2));
+				Vector2 vv = new Vector2(m.x*tileSize+tileSize/2,-m.y*tileSize+tileSize/2);
 				listPath.Insert(0,vv);
 				m = m.prev;
 				
