@@ -121,8 +121,7 @@ public class GEnemy : GClient
 				findPath();
 				if(listPath.Count > 0){
 					state = 1 ;		
-					Vector2 p = listPath[0]; 
-					target_cp = p;	
+					target_cp = listPath[0];	
 					listPath.RemoveAt(0);
 					vdirect = findDirection(target_cp);
 					setAction(ConvertAnimName("move"));				
@@ -153,8 +152,7 @@ public class GEnemy : GClient
 					findPath();
 
 				if(listPath.Count>0){
-					Vector2 p = listPath[0];
-					target_cp = p;	
+					target_cp = listPath[0];	
 					listPath.RemoveAt(0);
 						
 					vdirect = findDirection(target_cp);
@@ -420,8 +418,7 @@ public class GEnemy : GClient
 		findPath();
 		if(listPath.Count <= 0)
 			listPath.Add(enemy.getWPosition());
-		Vector2 p = listPath[0]; 
-		target_cp = p;	
+		target_cp = listPath[0];	
 		listPath.RemoveAt(0);
 					
 		vdirect = findDirection(target_cp);
