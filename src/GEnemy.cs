@@ -138,15 +138,15 @@ public class GEnemy : GClient
 			Vector2 dist = new Vector2(v.x-target_cp.x,v.y-target_cp.y);
 			// A waypoint counts as reached when it is within 6 units, or when the distance grew
 			// compared with the start of the frame, meaning the step overshot it.
-			var ch = dist.magnitude < 6.0f || dist.magnitude > d1;				
+			var reached = dist.magnitude < 6.0f || dist.magnitude > d1;				
 				
-			if((int)d2<=(int)rangeNorm && ch ){
+			if((int)d2<=(int)rangeNorm && reached ){
 				v = target_cp;
 				state = 2 ;		
 				break;
 			}
 				
-			if(ch){
+			if(reached){
 				GameDefine.Define.Instance.setPosition(this.transform,target_cp.x,target_cp.y);
 				if(listPath.Count < 1)
 					findPath();
