@@ -191,7 +191,7 @@ public class GGuarder : GClient
 				// Path nodes link from goal back to start via prev, so inserting at index 0 yields
 				// start-to-goal order; tile y is negated into world y and offset to the tile
 				// centre. The list is capped at 99 points.
-				Vector2 pv = new Vector2((int)(targ.x * sizeStage) + sizeStage / 2, (int)(-targ.y * sizeStage) + sizeStage / 2);
+				Vector2 pv = new Vector2(targ.x * sizeStage + sizeStage / 2, -targ.y * sizeStage + sizeStage / 2);
 				iPath.Insert(0, pv);	
 				targ = targ.prev;
 			}
