@@ -162,9 +162,9 @@ public class GGuarder : GClient
 			for (int idx = 0; idx < 5; idx++) 
 			{
 				Vector2 targ 	= iRunAway[Random.Range(0, 5)];
-				float	startT 	= GMath.Instance.GetLength(pos.x, pos.y, targ.x, targ.y);
+				float	targDistance 	= GMath.Instance.GetLength(pos.x, pos.y, targ.x, targ.y);
 				
-				if (startT > distance)
+				if (targDistance > distance)
 				{
 					d = targ;
 					break;	
@@ -172,14 +172,14 @@ public class GGuarder : GClient
 			}
 		}
 		
-		int sizeStage = GStage.Instance.GetTileWidth();
+		int tileSize = GStage.Instance.GetTileWidth();
 		 
 		// Within one tile the path search is skipped and iPath stays empty, so the guarder stays
 		// where it is.
-		if (GMath.Instance.GetLength(d.x, d.y, pos.x, pos.y) <= sizeStage)
+		if (GMath.Instance.GetLength(d.x, d.y, pos.x, pos.y) <= tileSize)
 			return; // too close
 
-		iNode list = GStage.Instance.findPath((int)(pos.x / sizeStage), Mathf.FloorToInt(pos.y / sizeStage), (int)(d.x / sizeStage), Mathf.FloorToInt(d.y / sizeStage));
+		iNode list = GStage.Instance.findPath((int)(pos.x / tileSize), Mathf.FloorToInt(pos.y / tileSize), (int)(d.x / tileSize), Mathf.FloorToInt(d.y / tileSize));
 		if (list != null)
 		{
 			iNode targ = list;
@@ -191,7 +191,7 @@ public class GGuarder : GClient
 				// Path nodes link from goal back to start via prev, so inserting at index 0 yields
 				// start-to-goal order; tile y is negated into world y and offset to the tile
 				// centre. The list is capped at 99 points.
-				Vector2 pv = new Vector2(targ.x * sizeStage + sizeStage / 2, -targ.y * sizeStage + sizeStage / 2);
+				Vector2 pv = new Vector2(targ.x * tileSize + tileSize / 2, -targ.y * tileSize + tileSize / 2);
 				iPath.Insert(0, pv);	
 				targ = targ.prev;
 			}
