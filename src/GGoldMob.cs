@@ -126,7 +126,7 @@ public class GGoldMob : MonoBehaviour
 				
 				UnityEngine.GameObject checkout = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Coin")) as UnityEngine.GameObject;
 				GCoin coins = checkout.GetComponent<GCoin>();
-				coins.create_coin("",30000,(int)this.transform.localPosition.x,(int)this.transform.localPosition.y,coin);
+				coins.create_coin("",GClient.IDNR_COIN,(int)this.transform.localPosition.x,(int)this.transform.localPosition.y,coin);
 				checkout.gameObject.transform.localScale = new Vector3(2.2f , 2.2f  ,1.0f);
 			}
 
@@ -159,7 +159,7 @@ public class GGoldMob : MonoBehaviour
 			mAnim.Play("die");
 			Vector3 checkpos = this.transform.localPosition;
 			checkpos.z = -10;
-			runs.addAnimateEffect("M39ef",150000,checkpos,"idle");
+			runs.addAnimateEffect("M39ef",GObject.EF_ANIMATE,checkpos,"idle");
 		}
 	}
 	
