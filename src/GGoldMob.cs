@@ -42,7 +42,7 @@ public class GGoldMob : MonoBehaviour
 	{
 		GameRuns runs = GameRuns.GetRuns();
 		
-		this.transform.localPosition = new Vector3((float)xp ,(float)yp ,0);
+		this.transform.localPosition = new Vector3(xp ,yp ,0);
 		findDirection(runs.player.transform.localPosition);
 		mAnim.Stop();
 		mAnim.Play(0);
