@@ -124,10 +124,10 @@ public class GGoldMob : MonoBehaviour
 					coin += 200;
 				}
 				
-				UnityEngine.GameObject checkout = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Coin")) as UnityEngine.GameObject;
-				GCoin coins = checkout.GetComponent<GCoin>();
+				UnityEngine.GameObject coinObj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Coin")) as UnityEngine.GameObject;
+				GCoin coins = coinObj.GetComponent<GCoin>();
 				coins.create_coin("",GClient.IDNR_COIN,(int)this.transform.localPosition.x,(int)this.transform.localPosition.y,coin);
-				checkout.gameObject.transform.localScale = new Vector3(2.2f , 2.2f  ,1.0f);
+				coinObj.gameObject.transform.localScale = new Vector3(2.2f , 2.2f  ,1.0f);
 			}
 
 			Destroy(this.gameObject);
