@@ -121,8 +121,7 @@ public class GEnemy : GClient
 				findPath();
 				if(listPath.Count > 0){
 					state = 1 ;		
-					Vector2 p = listPath[0]; 
-					target_cp = p;	
+					target_cp = listPath[0];	
 					listPath.RemoveAt(0);
 					vdirect = findDirection(target_cp);
 					setAction(ConvertAnimName("move"));				
@@ -139,22 +138,21 @@ public class GEnemy : GClient
 			Vector2 dist = new Vector2(v.x-target_cp.x,v.y-target_cp.y);
 			// A waypoint counts as reached when it is within 6 units, or when the distance grew
 			// compared with the start of the frame, meaning the step overshot it.
-			var ch = dist.magnitude < 6.0f || dist.magnitude > d1;				
+			var reached = dist.magnitude < 6.0f || dist.magnitude > d1;				
 				
-			if((int)d2<=(int)rangeNorm && ch ){
+			if((int)d2<=(int)rangeNorm && reached ){
 				v = target_cp;
 				state = 2 ;		
 				break;
 			}
 				
-			if(ch){
+			if(reached){
 				GameDefine.Define.Instance.setPosition(this.transform,target_cp.x,target_cp.y);
 				if(listPath.Count < 1)
 					findPath();
 
 				if(listPath.Count>0){
-					Vector2 p = listPath[0];
-					target_cp = p;	
+					target_cp = listPath[0];	
 					listPath.RemoveAt(0);
 						
 					vdirect = findDirection(target_cp);
@@ -360,7 +358,7 @@ public class GEnemy : GClient
 		vdirect.x = 0;
 		vdirect.y = 0;	
 
-		Vector2 v =(Vector2) enemy.getWPosition();
+		Vector2 v = enemy.getWPosition();
 		int tileSize = GStage.Instance.GetTileWidth();
 		Vector2 dist = new Vector2(v.x-iv.x,v.y-iv.y);
 		// When the target is within one tile, the path is left empty and the caller has to cope
@@ -378,7 +376,7 @@ public class GEnemy : GClient
 			while(m!=null){
 				// Tile rows run downward, so m.y is negated. The node chain runs from the goal
 				// back to the start; inserting at the front puts it in walking order.
-				Vector2 vv = new Vector2((float)(m.x*tileSize+tileSize/2),(float)(-m.y*tileSize+tileSize/2));
+				Vector2 vv = new Vector2(m.x*tileSize+tileSize/2,-m.y*tileSize+tileSize/2);
 				listPath.Insert(0,vv);
 				m = m.prev;
 				
@@ -420,8 +418,7 @@ public class GEnemy : GClient
 		findPath();
 		if(listPath.Count <= 0)
 			listPath.Add(enemy.getWPosition());
-		Vector2 p = listPath[0]; 
-		target_cp = p;	
+		target_cp = listPath[0];	
 		listPath.RemoveAt(0);
 					
 		vdirect = findDirection(target_cp);

@@ -42,7 +42,7 @@ public class GGoldMob : MonoBehaviour
 	{
 		GameRuns runs = GameRuns.GetRuns();
 		
-		this.transform.localPosition = new Vector3((float)xp ,(float)yp ,0);
+		this.transform.localPosition = new Vector3(xp ,yp ,0);
 		findDirection(runs.player.transform.localPosition);
 		mAnim.Stop();
 		mAnim.Play(0);
@@ -124,10 +124,10 @@ public class GGoldMob : MonoBehaviour
 					coin += 200;
 				}
 				
-				UnityEngine.GameObject checkout = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Coin")) as UnityEngine.GameObject;
-				GCoin coins = checkout.GetComponent<GCoin>();
-				coins.create_coin("",30000,(int)this.transform.localPosition.x,(int)this.transform.localPosition.y,coin);
-				checkout.gameObject.transform.localScale = new Vector3(2.2f , 2.2f  ,1.0f);
+				UnityEngine.GameObject coinObj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/Coin")) as UnityEngine.GameObject;
+				GCoin coins = coinObj.GetComponent<GCoin>();
+				coins.create_coin("",GClient.IDNR_COIN,(int)this.transform.localPosition.x,(int)this.transform.localPosition.y,coin);
+				coinObj.gameObject.transform.localScale = new Vector3(2.2f , 2.2f  ,1.0f);
 			}
 
 			Destroy(this.gameObject);
@@ -159,7 +159,7 @@ public class GGoldMob : MonoBehaviour
 			mAnim.Play("die");
 			Vector3 checkpos = this.transform.localPosition;
 			checkpos.z = -10;
-			runs.addAnimateEffect("M39ef",150000,checkpos,"idle");
+			runs.addAnimateEffect("M39ef",GObject.EF_ANIMATE,checkpos,"idle");
 		}
 	}
 	
