@@ -106,10 +106,10 @@ public class UIPanelResult : MonoBehaviour {
 		// While the video offer is shown the screen waits for a button; otherwise it moves on by
 		// itself.
 		if(m_isShowVideo==false) {
-			float interval = m_timerStep;
+			float prevTimer = m_timerStep;
 			m_timerStep += Time.deltaTime;
 			// Fires once, on the frame the timer crosses 4 s.
-			if(interval<4.0f && m_timerStep>=4.0f) {
+			if(prevTimer<4.0f && m_timerStep>=4.0f) {
 				onNextStage();
 			}	// enf if
 		}	// end if
