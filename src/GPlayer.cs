@@ -261,13 +261,13 @@ public class GPlayer : GClient
 	                        m_touchPosition = InputHelper.TouchPos;
 	                        m_touchWorldPosition = runs.m_mainCamera.ScreenToWorldPoint( m_touchPosition );
 	                        findDirection( m_touchWorldPosition );
-	                        if (state != State4)  setAction(ConvertAnimName("move"));
+	                        if (state != 4)  setAction(ConvertAnimName("move"));
 	                    }
 	                }
 
 	                // Samples for swipe detection are collected only during the first 0.8 seconds
 	                // after touch-down and not while the tornado state runs.
-	                if( touchmoves.Count > 0 && state != State4 && ( Time.realtimeSinceStartup - m_touchbeginTime ) < 0.8f )
+	                if( touchmoves.Count > 0 && state != 4 && ( Time.realtimeSinceStartup - m_touchbeginTime ) < 0.8f )
 	                    touchmoves.Add( InputHelper.TouchPos );
 	            }else if( m_touchbeginTime > 0f && !InputHelper.IsPress ){
 	                // A release counts as a circular swipe only with more than 10 samples gathered
@@ -396,7 +396,7 @@ public class GPlayer : GClient
             return;
         
         // States 5 and above (clone summon, spin, hurt) ignore new touches.
-        if( state >= State5 )
+        if( state >= 5 )
             return;
         
         m_touchPosition = InputHelper.TouchPos;
@@ -406,7 +406,7 @@ public class GPlayer : GClient
         touchmoves.Clear();
         touchmoves.Add(m_touchPosition);
         
-        if( state < State3 ){
+        if( state < 3 ){
             RaycastHit hit;
             Ray ray = runs.m_mainCamera.ScreenPointToRay(InputHelper.TouchPos);
             GameObject[] gObj = GameObject.FindGameObjectsWithTag("Mob");
@@ -426,7 +426,7 @@ public class GPlayer : GClient
                 }
             }
             
-            if( selected != null && state != State4 ){
+            if( selected != null && state != 4 ){
                 // Re-picking the same enemy does not restart the idle action, so an ongoing attack
                 // cycle is not reset.
                 if( targets != selected ){
@@ -436,12 +436,12 @@ public class GPlayer : GClient
             }else{
                 targets = null;
                 findDirection( runs.m_mainCamera.ScreenToWorldPoint(InputHelper.TouchPos) );
-                if( state != State4 )
+                if( state != 4 )
 				    setAction(ConvertAnimName("move"));
 
 				moveEnable = true;
             }
-        }else if( state == State4 ){
+        }else if( state == 4 ){
             findDirection(runs.m_mainCamera.ScreenToWorldPoint(InputHelper.TouchPos));
             moveEnable = true;
         }
@@ -470,7 +470,7 @@ public class GPlayer : GClient
 
         if (targets != null)
         {
-            state = 2;
+            state = EState.ATK;
         }
     }
 
@@ -564,7 +564,7 @@ public class GPlayer : GClient
 			{
                 pos = target_cp;
                 findEnemyInArea();
-				if( state != State2 /*전투*/)
+				if( state != EState.ATK /*전투*/)
 				{
 					// 대상자에 가장 근접한 위치에 도착
 					if( listPath.Count < 1 ){
@@ -590,7 +590,7 @@ public class GPlayer : GClient
 				}
 			}
 			break;
-		case 2:	// 전투
+		case EState.ATK:	// 전투
 			if( targets != null )
 			{
                 listPath.Clear();
@@ -637,7 +637,7 @@ public class GPlayer : GClient
 					if( tnpos < 2f || tnpos > tocdm ){
 						pos = target_cp;
 						if( listPath.Count < 1 ){
-							state = 2;
+							state = EState.ATK;
 							setAction(ConvertAnimName("idle"));
 							break;
 						}
@@ -683,7 +683,7 @@ public class GPlayer : GClient
 					state = 0;
 					break;
 				}
-				state = 2;
+				state = EState.ATK;
 			}
 			break;
 		}// switch
@@ -725,7 +725,7 @@ public class GPlayer : GClient
 		
 		// 드레그
 		if( this.moveEnable ) {
-            if ( targets == null || state == State4 )
+            if ( targets == null || state == 4 )
             {
                 Vector2 dist = new Vector2(myPos.x - m_touchWorldPosition.x, myPos.y - m_touchWorldPosition.y);
                 // Stops within 20 units of the touch point to avoid jitter around it.
@@ -749,11 +749,11 @@ public class GPlayer : GClient
                         return ;
 				
                     // During the tornado the hero moves only until its EndSkill event arrives.
-                    bool tornadoEnded = ( state == State4 && m_isEndSkill );
-                    if( state <= State4 && !tornadoEnded ){
+                    bool tornadoEnded = ( state == 4 && m_isEndSkill );
+                    if( state <= 4 && !tornadoEnded ){
                         int back_d = direction;
                         findDirection(m_touchWorldPosition);
-                        if( back_d != direction && state != State4 ){ setAction(ConvertAnimName("move")); }
+                        if( back_d != direction && state != 4 ){ setAction(ConvertAnimName("move")); }
                         transform.localPosition = myPos;
                     }
                 }
@@ -761,7 +761,7 @@ public class GPlayer : GClient
                 {
                     m_timerTouch = 0;
                     moveEnable = false;
-                    if( state != State4 )
+                    if( state != 4 )
 					    setAction(ConvertAnimName("idle"));
 				}
 			}
@@ -791,7 +791,7 @@ public class GPlayer : GClient
 			targets = null;
 			// Clones stay committed once attacking (state 4); the hero drops back from states
 			// below 2.
-			if( state < (( clone == true ) ? State4 : EState.ATK) ){
+			if( state < (( clone == true ) ? 4 : EState.ATK) ){
 				state = 0;
 				setAction(ConvertAnimName("idle"));			
 			}
@@ -846,7 +846,7 @@ public class GPlayer : GClient
 			if( targets != null ){	
 				float rg = GMath.Instance.GetLength(targets.transform.localPosition, pos);
 				if( (int)rg <= (int)rangeNorm + 8 ){
-					state = 2;
+					state = EState.ATK;
 					base.findDirection( targets.transform.localPosition );
 					setAction(ConvertAnimName("attack"));
 				}else{
@@ -891,7 +891,7 @@ public class GPlayer : GClient
 					if( (int)rg <= (int)rangeNorm + 8 ){
 						m_timerTouch = 0;
                         moveEnable = false;
-						state = 2;
+						state = EState.ATK;
 						base.findDirection( targets.transform.localPosition );
 						setAction(ConvertAnimName("attack"));
 					}else{
@@ -937,7 +937,7 @@ public class GPlayer : GClient
 				}
 			break;
 		// 공격 1차
-		case 2:
+		case EState.ATK:
 			if( m_isStartAttack > 0 ){
 				if( m_isStartAttack > 1 ) cdmgp = -1f;
 				isAtk ++;
@@ -1069,7 +1069,7 @@ public class GPlayer : GClient
 			state = 1;
 		}else if (iaction.Contains("attack"))
 		{
-			state = 2;
+			state = EState.ATK;
 		}
 	}
 	
