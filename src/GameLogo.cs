@@ -82,8 +82,8 @@ public class GameLogo : GameBasic {
 		if (Application.internetReachability == NetworkReachability.NotReachable) return false ;
 		WWWForm form = new WWWForm();
 		form.AddField("deviceType",(int)(GameDefine.Define._OSType));
-		form.AddField("gameName","MonkeyKing");
-		form.AddField("buildNo",106);
+		form.AddField("gameName",GameDefine.Define._AppName);
+		form.AddField("buildNo",GameDefine.Define.BUILD_VERSION);
 		WWW www = new WWW("http://www.gamestudio.example/moregame/ResourceCheck.php", form);
 		StartCoroutine( ResourceCheckCallback(www) );
 		return true ;
