@@ -5,7 +5,7 @@ using GameDefine;
 public class GameToChange : MonoBehaviour {
 
 
-	public static string m_to_idx = "GameLogo";
+	public static string m_to_scene = "GameLogo";
 
 	void Awake()
 	{
@@ -26,7 +26,7 @@ public class GameToChange : MonoBehaviour {
 
 
 	/// <summary>
-	/// Frees memory in steps, then loads the scene named by m_to_idx. Callers set it before
+	/// Frees memory in steps, then loads the scene named by m_to_scene. Callers set it before
 	/// switching here.
 	/// </summary>
 	IEnumerator LoadGameLevel()
@@ -38,6 +38,6 @@ public class GameToChange : MonoBehaviour {
 		Resources.UnloadUnusedAssets();
 		yield return new WaitForSeconds(0.2f);
 
-		Application.LoadLevel( m_to_idx);
+		Application.LoadLevel( m_to_scene);
 	}
 }

@@ -24,7 +24,7 @@ public sealed class Play : IDisposable
 		GameRuns._ClearStageNo = -1;
 		GameRuns._RaidWaveNo = 0;
 		GameRuns._BattleCount = 2;
-		GameToChange.m_to_idx = "GameLogo";
+		GameToChange.m_to_scene = "GameLogo";
 		GameEnding._isNotifyOpenNightmareMode = false;
 		UIPanelResult._firstVideo = 1;
 		GameDefine.Define._isreview = 0;
