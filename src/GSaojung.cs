@@ -107,7 +107,7 @@ public class GSaojung : GClient
 	private float[] cooltime = new float[2];
 	private float[] coolmaxs = new float[2];
 
-	new void Awake()
+	void Awake()
 	{
 		mAnim.RegisterUserTriggerDelegate(userTriggerEvent);
 
