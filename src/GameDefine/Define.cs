@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using System.Text;
-using FacebookID;
 using SmoothMoves;
 
 
