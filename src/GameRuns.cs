@@ -635,10 +635,9 @@ public class GameRuns : GameBasic
 		}
 		if(ok && acttor.GetEnemyTarget() !=null ) 
 		{
-			string atkef = "Hitef";
 			// The effect is one of Hitef00 to Hitef02. The hero matching saojung's id uses its own
 			// effect instead.
-			atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
+			string atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
 			if(acttor.idnr ==saojung.idnr) atkef ="Hero03AtkEffect";
 			if(isEft) 
 			{
@@ -681,8 +680,7 @@ public class GameRuns : GameBasic
 				}
 				if(isEft) 
 				{
-					string atkef = "Hitef";
-					atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
+					string atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
 					if(acttor.idnr ==saojung.idnr) atkef ="Hero03AtkEffect";
 					Vector3 pos = mob.transform.localPosition;
 					pos.y -=10;
@@ -722,8 +720,7 @@ public class GameRuns : GameBasic
 				if(isEft) 
 				{
 					ok = true;
-					string atkef = "Hitef";
-					atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
+					string atkef = "Hitef"+UnityEngine.Random.Range(0, 3).ToString("D2");
 					if(acttor.idnr ==saojung.idnr) atkef ="Hero03AtkEffect";
 					Vector3 pos = mob.transform.localPosition;
 					pos.y -=10;
