@@ -61,7 +61,7 @@ public class UIPanelResultFailed : MonoBehaviour {
 
 	void onClickShowVideo(GameObject go) {
 		GameRuns run = GameRuns.GetRuns();
-		GameRuns.GetRuns().play_wave("button00");
+		run.play_wave("button00");
 		m_BtnVideo.SetActive(false);
 		if(Application.internetReachability==NetworkReachability.NotReachable) {
 			UIPanelMessagebox.ShowMessagebox(run.m_camera[0].transform,"If you see the Video, you can get some gold.");

@@ -105,7 +105,7 @@ public class UIPanelTutorial : MonoBehaviour {
 		}
 		GPlayer._isEnableMove = isMovePlayer;
 		// The guarder is kept at full health so the tutorial cannot be lost.
-		GameRuns.GetRuns ().guarder.chp = GameRuns.GetRuns ().guarder.mhp;
+		run.guarder.chp = run.guarder.mhp;
 	}
 
 	void NextStep() {
