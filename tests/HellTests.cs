@@ -38,7 +38,7 @@ public class HellTests
 			int gold = runs.GetCoins();
 			Vector3 p = runs.player.transform.localPosition;
 			GameObject coin = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Coin"));
-			coin.GetComponent<GCoin>().create_coin("", 30000, (int)p.x + 10, (int)p.y, 10);
+			coin.GetComponent<GCoin>().create_coin("", GClient.IDNR_COIN, (int)p.x + 10, (int)p.y, 10);
 			play.Do("wait 0.7");
 			Assert.Equal(gold + 20, runs.GetCoins());
 			Assert.Equal((Define._coin + gold + 20).ToString(), play.Text("TotalGold"));

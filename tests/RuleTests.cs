@@ -11,7 +11,7 @@ public class RuleTests
 		Vector3 p = runs.player.transform.localPosition;
 		GameObject go = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Coin"));
 		GCoin coin = go.GetComponent<GCoin>();
-		coin.create_coin("", 30000, (int)p.x + dx, (int)p.y, gold);
+		coin.create_coin("", GClient.IDNR_COIN, (int)p.x + dx, (int)p.y, gold);
 		return coin;
 	}
 
