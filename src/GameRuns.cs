@@ -797,7 +797,7 @@ public class GameRuns : GameBasic
 		// 50% chance, so on average a gold mob arrives every 60 seconds.
 		if(m_timer_goldmobCreate ==0)	m_timer_goldmob += Time.deltaTime;
 		
-		if(m_timer_goldmob >= 30)
+		if(m_timer_goldmob >= GGoldMob.MOB_CREATE_TIME)
 		{
 			m_timer_goldmob=0;
 			
