@@ -28,7 +28,7 @@ public class GJupalgae : GClient
 
   float[] cooltime = new float[2];
   float[] coolmaxs = new float[2];
-  static int isAtk = 0;
+  static int atkCount = 0;
 
   public static void ReadInformation()
   {
@@ -472,7 +472,7 @@ public class GJupalgae : GClient
             cdmgp = -1;
           }
           m_isStartAttack = 0;
-          isAtk += 1;
+          atkCount += 1;
 
           if (m_aniname.Contains("skill01")) {
             // Tera Break's damage is divided by 5 and rounded, for example 123 / 5 = 24.6, which
@@ -495,9 +495,9 @@ public class GJupalgae : GClient
           }
           else {
             bool is_normal = m_aniname.Contains("skill") ? false : true;
-            // isAtk is static, so the even/odd alternation is shared by every instance of this
+            // atkCount is static, so the even/odd alternation is shared by every instance of this
             // class.
-            runs.didAttackEnemys(this, true, isAtk % 2 == 0 ? true : false, is_normal);
+            runs.didAttackEnemys(this, true, atkCount % 2 == 0 ? true : false, is_normal);
           }
           cdmgp = 0;
         }

@@ -28,7 +28,7 @@ public class GPlayer : GClient
 	public GameObject m_shadow;
 	public UISprite	m_portrait;
 	public UILabel	m_strReviveTime;
-	private static int isAtk;
+	private static int atkCount;
 	private Vector3[] clonePos = new Vector3[5];
     private float[] cooltime = new float[3];
     private float[] coolmaxs = new float[3];
@@ -663,7 +663,7 @@ public class GPlayer : GClient
 			if( m_isStartAttack > 0 ){
 				// A StartLastAttack event sets cdmgp to -1 for the final hit of the animation.
 				if( m_isStartAttack > 1 ) cdmgp = -1f;
-				isAtk ++;
+				atkCount ++;
 				// Clone damage is the hero's base attack scaled by the clone percent, split across
 				// four hits. Example: att 100, clone att 40 gives 40, so 10 per hit.
 				int atti = Mathf.RoundToInt( _BaseInfo[ GameDefine.Define._Hero0GradeLv ].att * (_Bunsin[ GameDefine.Define._Hero0BunsinLv ].att * 0.01f ));
@@ -940,7 +940,7 @@ public class GPlayer : GClient
 		case EState.ATK:
 			if( m_isStartAttack > 0 ){
 				if( m_isStartAttack > 1 ) cdmgp = -1f;
-				isAtk ++;
+				atkCount ++;
 				atkp = _BaseInfo[ GameDefine.Define._Hero0GradeLv ].att / 4f;
 				if( runs.potentialpower != 0f ){
 					atkp = atkp * runs.potentialpower;
@@ -960,7 +960,7 @@ public class GPlayer : GClient
 			if( m_isStartAttack > 0 ){
 				if( m_isStartAttack > 1 ) cdmgp = -1f;
                 m_isStartAttack = 0;
-				isAtk ++;
+				atkCount ++;
 				atkp = Mathf.RoundToInt( _MagicStick[ GameDefine.Define._Hero0MagicStickLv ].att / 4f );
 				if( runs.potentialpower != 0f ){
 					atkp = atkp * runs.potentialpower;
@@ -978,14 +978,14 @@ public class GPlayer : GClient
 			if( m_isStartAttack > 0 ){
 				if( m_isStartAttack > 1 ) cdmgp = -1f;
                 m_isStartAttack = 0;
-				isAtk ++;
+				atkCount ++;
 				// Tornado damage is split into sixteenths; alternating hits pass true and false
-				// flags by isAtk parity.
+				// flags by atkCount parity.
 				atkp = Mathf.RoundToInt( _Tornado[ GameDefine.Define._Hero0TornadoLv ].att / 16f );
 				if( runs.potentialpower != 0f ){
 					atkp = atkp * runs.potentialpower;
 				}
-		        runs.didAttackEnemysToSkill(this, (isAtk%2 == 0) ? true :false, (isAtk%2 == 0) ? true :false, 59.5f, false);
+		        runs.didAttackEnemysToSkill(this, (atkCount%2 == 0) ? true :false, (atkCount%2 == 0) ? true :false, 59.5f, false);
 				cdmgp = 0f;
 			}
 			if( m_isEndAttack ){
@@ -1011,7 +1011,7 @@ public class GPlayer : GClient
 		// 요격
 		case 6:
 			if( m_isStartAttack > 0 ){
-				isAtk ++;
+				atkCount ++;
 				if( m_isStartAttack > 1 ) cdmgp = -1f;
                 m_isStartAttack = 0;
 				// Spin damage is base attack times 0.24, over a radius of 1.7 tiles.
@@ -1020,7 +1020,7 @@ public class GPlayer : GClient
 					atkp = atkp * runs.potentialpower;
 				}
 				float wr = GStage.Instance.GetTileWidth() * 1.7f;
-		        runs.didAttackEnemysToSkill(this, (isAtk%2 == 0) ? true :false, (isAtk%2 == 0) ? true :false, wr, false);
+		        runs.didAttackEnemysToSkill(this, (atkCount%2 == 0) ? true :false, (atkCount%2 == 0) ? true :false, wr, false);
                 cdmgp = 0f;
 			}
 			if( m_isEndAttack ){
